@@ -1,0 +1,26 @@
+using ObroLor.Data;
+using ObroLor.Data.Models;
+using ObroLor.Data.Repository;
+using ObroLor.Integration;
+using ObroLor.Integration.RecargaParceiro.Account;
+using ObroLor.Integration.RecargaParceiro.Authentication;
+using ObroLor.Integration.RecargaParceiro.Channel;
+using ObroLor.Integration.RecargaParceiro.Company;
+using ObroLor.Integration.RecargaParceiro.Transaction;
+using ObroLor.Api.Filters;
+using System.ComponentModel.DataAnnotations;
+using System.Web.Http;
+
+namespace ObroLor.Api.Controllers
+{
+    public class TransacaoController : BaseController
+    {
+
+        [HttpGet, AutenticacaoApiTokenFixo]
+        public IHttpActionResult GetLastConfirm(string serialNumber)
+        {
+            var retorno = UnitOfWork.AtmTransacaoRepository.GetLastTransactionConfirm(serialNumber);
+            return Ok(retorno);
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace ObroLor.Data.Enums
+{
+    /// <summary>
+    /// Direction of a movement, D or C.
+    /// </summary>
+    public enum Movimento
+    {
+        D,
+        C,
+    }
+}

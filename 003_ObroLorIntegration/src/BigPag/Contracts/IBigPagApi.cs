@@ -1,0 +1,16 @@
+using System.Threading.Tasks;
+using ObroLor.Integration.BigPag.Models;
+
+namespace ObroLor.Integration.BigPag.Contracts
+{
+    public interface IBigPagApi
+    {
+        /// <summary>
+        /// Creates an instant-payment QR code that expires after the given minutes and reports
+        /// payment to the webhook URL.
+        /// </summary>
+        Task<QrCodeImediateResponse> QrCodeImediate(string webhookurl, decimal valor, int expirarEmMinutos);
+        Task<bool> QrCodePaid(QrCodePaidRequest request);
+        Task<QrCodePaidResponse> QrCodePaidToResponse(QrCodePaidRequest request);
+    }
+}

@@ -1,0 +1,14 @@
+namespace ObroLor.Integration.PayZen.Enums
+{
+    /// <summary>
+    /// Names are sent as literal values to the payment service.
+    /// </summary>
+    public enum paymentType
+    {
+        SINGLE,
+        INSTALLMENT,
+        SPLIT,
+        SUBSCRIPTION,
+        RETRY
+    }
+}

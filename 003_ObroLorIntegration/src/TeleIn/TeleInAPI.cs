@@ -1,0 +1,35 @@
+using Newtonsoft.Json;
+using System;
+using System.Net;
+
+namespace ObroLor.Integration.TeleIn
+{
+    public class TeleInAPI : Contracts.ITeleInAPI
+    {
+        private String ConsultaOperadoraURL = "http://consultaoperadora1.telein.com.br/sistema/consulta_json.php?chave={0}&numero={1}";
+
+        /// <summary>
+        /// Looks up a phone number's carrier. It returns null when the reply has no Numero, and any
+        /// network or JSON error propagates to the caller.
+        /// </summary>
+        public Models.Telefone GetOperadora(String fone)
+        {
+            Models.Telefone result = null;
+
+            var uri = String.Format(ConsultaOperadoraURL, "YOUR_TELEIN_API_KEY", fone);
+
+            using (WebClient wc = new WebClient())
+            {
+                var json = wc.DownloadString(uri);
+                result = JsonConvert.DeserializeObject<Models.Telefone>(json);
+            }
+
+            // A null deserialization result, such as from an empty or "null" body, throws here
+            // before the null check.
+            if (result.Numero == null)
+                return null;
+            else
+                return result;
+        }
+    }
+}

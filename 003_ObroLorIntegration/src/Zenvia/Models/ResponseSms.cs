@@ -1,0 +1,10 @@
+namespace ObroLor.Integration.Zenvia.Models
+{
+    /// <summary>
+    /// Wrapper matching the reply's top-level object.
+    /// </summary>
+    public class ResponseSms
+    {
+        public SendSmsResponse SendSmsResponse { get; set; }
+    }
+}
