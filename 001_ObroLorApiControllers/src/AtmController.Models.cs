@@ -1,4 +1,3 @@
-using ObroLor.Data.Util;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;

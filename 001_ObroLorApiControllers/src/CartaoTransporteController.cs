@@ -2,7 +2,6 @@ using System.Web;
 using System.Web.Http;
 using ObroLor.Api.Filters;
 using ObroLor.Data.Models;
-using ObroLor.Data.Repositories;
 using ObroLor.Integration.PayZen.Models;
 using ObroLor.Utils;
 

@@ -201,13 +201,13 @@ namespace ObroLor.Api.Controllers
                     //lança o pagamento em dinheiro efetuado no caixa
                     if (valorDin > 0.1M)
                     {
-                        RegistrarMovimentacao(caixaFch.Identificador, AgenteId, caixa.CaixaId, UsuarioId, caixa.PosId, PosMovTipo.caixaFch, model.DataFch, model.DataFch, Movimento.D, valorDin, "", caixaFch.CaixaFchtId);
+                        RegistrarMovimentacao(caixaFch.Identificador, AgenteId, caixa.CaixaId, UsuarioId, caixa.PosId, PosMovTipo.VendaEmDinheiro, model.DataFch, model.DataFch, Movimento.D, valorDin, "", caixaFch.CaixaFchtId);
                     }
 
                     //lança o credito para contabilizar a comissão
                     if (valorDeCredito > 0.1M)
                     {
-                        RegistrarMovimentacao(caixaFch.Identificador, AgenteId, caixa.CaixaId, UsuarioId, caixa.PosId, PosMovTipo.comissao, model.DataFch, model.DataFch, Movimento.C, valorDeCredito, "", caixaFch.CaixaFchtId);
+                        RegistrarMovimentacao(caixaFch.Identificador, AgenteId, caixa.CaixaId, UsuarioId, caixa.PosId, PosMovTipo.Comissao, model.DataFch, model.DataFch, Movimento.C, valorDeCredito, "", caixaFch.CaixaFchtId);
                     }
 
                     mensagem = "Fechamento de caixa realizado com sucesso.";

@@ -135,7 +135,7 @@ namespace ObroLor.Api.Controllers
                     model.Autorizacao = createPaymentResponse.createPaymentResult.authorizationResponse.number;
                     model.AutorizacaoClienteId = ClienteId;
                     model.AutorizacaoDataHora = createPaymentResponse.createPaymentResult.authorizationResponse.date;
-                    model.Situacao = RecargaSituacao.Confirmada;
+                    model.Situacao = RecargaSituacao.Pago;
 
                     UnitOfWorkAPI.RecargaParceiroAPI.ConfirmarRecarga(model);
                 }
@@ -325,7 +325,7 @@ namespace ObroLor.Api.Controllers
                             recarga.Autorizacao = getPaymentDetailsResponse.getPaymentDetailsResult.authorizationResponse.number;
                             recarga.AutorizacaoClienteId = ClienteId;
                             recarga.AutorizacaoDataHora = getPaymentDetailsResponse.getPaymentDetailsResult.authorizationResponse.date;
-                            recarga.Situacao = RecargaSituacao.Confirmada;
+                            recarga.Situacao = RecargaSituacao.Pago;
 
                             UnitOfWork.BeginTransaction();
                             UnitOfWork.RecargaRepository.Update(recarga);
@@ -340,7 +340,7 @@ namespace ObroLor.Api.Controllers
                     }
                     catch (PayZenException ex)
                     {
-                        recarga.Situacao = RecargaSituacao.Erro;
+                        recarga.Situacao = RecargaSituacao.Recusado;
                         recarga.Erro = ex.Message;
 
                         UnitOfWork.BeginTransaction();
@@ -382,7 +382,7 @@ namespace ObroLor.Api.Controllers
                 model.ClienteId = ClienteId;
                 model.UsuarioId = UsuarioId;
                 model.RecargaId = UnitOfWork.RecargaRepository.GetNewSequence();
-                model.Situacao = RecargaSituacao.InformadaCliente;
+                model.Situacao = RecargaSituacao.Aguardando;
 
                 UnitOfWork.RecargaRepository.Insert(model);
 
@@ -424,7 +424,7 @@ namespace ObroLor.Api.Controllers
                 catch (Exception ex)
                 {
                     SalvarLog(ex);
-                    model.Situacao = RecargaSituacao.Erro;
+                    model.Situacao = RecargaSituacao.Recusado;
                     model.Erro = ex.Message;
                 }
 

@@ -4,10 +4,8 @@ using ObroLor.Data.Models;
 using ObroLor.Data.Repository;
 using ObroLor.Integration.BigPag;
 using ObroLor.Integration.BigPag.Models;
-using ObroLor.Integration.BigPag.Responses;
 using ObroLor.Integration.RecargaParceiro.Exceptions;
 using ObroLor.Utils;
-using ObroLor.Utils.Filters;
 using System;
 using System.Configuration;
 using System.Threading.Tasks;
@@ -58,7 +56,7 @@ namespace ObroLor.Api.Controllers
                     return Ok(new Response(107, $"Transação não encontrada"));
                 }
 
-                QrCodeImediateResponse qrcode = await UnitOfWorkAPI.BigPagApi.QrCodeImediate(gerarQrCodePix.NumeroSerial, transacao.ValPix);
+                QrCodeImediateResponse qrcode = await UnitOfWorkAPI.BigPagApi.QrCodeImediate(gerarQrCodePix.NumeroSerial, transacao.ValPix, _expiraEmMinutos);
 
                 Decimal id = UnitOfWork.AtmTransacaoPixRepository.GetNewSequence();
 
@@ -69,7 +67,7 @@ namespace ObroLor.Api.Controllers
                     NumeroSerial = gerarQrCodePix.NumeroSerial,
                     Integracao_Id = qrcode.integration_id,
                     Tx_Id = qrcode.txid,
-                    Situacao = AtmTransacaoPixSituacao.Aguardando,
+                    Situacao = AtmTransacaoPixSituacao.AguardandoPagamento,
                     Valor = transacao.ValPix
                 };
 
@@ -105,7 +103,7 @@ namespace ObroLor.Api.Controllers
                 }
                 bool qrCodePaid = await UnitOfWorkAPI.BigPagApi.QrCodePaid(new QrCodePaidRequest() { device_serial_number = transacaoPix.NumeroSerial, integration_id = transacaoPix.Integracao_Id, txid = transacaoPix.Tx_Id });
 
-                transacaoPix.Situacao = qrCodePaid ? AtmTransacaoPixSituacao.Paga : AtmTransacaoPixSituacao.NaoPago;
+                transacaoPix.Situacao = qrCodePaid ? AtmTransacaoPixSituacao.Pago : AtmTransacaoPixSituacao.NaoPago;
                 UnitOfWork.AtmTransacaoPixRepository.Update(transacaoPix);
                 UnitOfWork.Commit();
                 if (!qrCodePaid) return Ok(new Response(107, $"Pagamento não realizado"));

@@ -1,4 +1,3 @@
-using ObroLor.Api.Models;
 using ObroLor.Utils.Utils;
 using System;
 using System.Configuration;

@@ -2,10 +2,8 @@ using ObroLor.Api.Controllers;
 using ObroLor.Data;
 using ObroLor.Data.Models;
 using ObroLor.Integration;
-using ObroLor.Integration.BigPag.Responses;
 using ObroLor.Integration.Notificacao.Model;
 using ObroLor.Integration.RecargaParceiro.Exceptions;
-using ObroLor.Utils.Consts;
 using System;
 using System.Threading.Tasks;
 using System.Web.Http;
@@ -41,7 +39,7 @@ namespace ObroLor.Api.Controllers
                 {
                     return Ok(new Response(107, "Transação pix não encontrada"));
                 }
-                await UnitOfWorkAPI.NotificacaoApi.Notificar(transacaoPix.NumeroSerial, NotificacaoTipo.TransacaoPix);
+                await UnitOfWorkAPI.NotificacaoApi.Notificar(transacaoPix.NumeroSerial, NotificacaoTipo.ValidarRecebimentoPix);
                 return Ok(new Response(0, "Sucesso."));
             }
             catch (System.Exception ex)

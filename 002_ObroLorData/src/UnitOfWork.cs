@@ -2,7 +2,7 @@ using System;
 
 namespace ObroLor.Data
 {
-    public class UnitOfWork : Contracts.IUnitOfWork
+    public class UnitOfWork : IUnitOfWork
     {
         private readonly Utils.Contracts.IBaseConnection _Connection;
 

@@ -40,7 +40,7 @@ namespace ObroLor.Integration
             get
             {
                 if (_PayZenAPI == null)
-                    _PayZenAPI = new PayZenAPIRest();
+                    _PayZenAPI = new PayZenAPI();
                 return _PayZenAPI;
             }
         }

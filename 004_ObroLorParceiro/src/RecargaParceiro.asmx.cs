@@ -1,5 +1,5 @@
 using ObroLor.Parceiro.Classes;
-using ObroLor.Parceiro.Classes.Dominio;
+using static ObroLor.Parceiro.Classes.Dominio;
 using System;
 using System.Configuration;
 using System.Web;
@@ -308,10 +308,7 @@ namespace ObroLor.Parceiro
                 if (codigo == DomCodigoRetorno.Sucesso)
                 {
                     Confirmacao confirmacao = new Confirmacao();
-                    // The result of confirmarRecarga is not used. After a successful login the
-                    // response code is always the authentication code, and only an exception
-                    // changes it.
-                    confirmacao.confirmarRecarga(idParceiro, uuid, dataHora, acao, motivoCancelar);
+                    codigo = confirmacao.confirmarRecarga(idParceiro, uuid, dataHora, acao, motivoCancelar);
                 }
 
                 retorno.dataHora_Ret = DateTime.Now;

@@ -109,7 +109,7 @@ namespace ObroLor.Data.Repository
             var strQuery = new StringBuilder();
             strQuery.Append("UPDATE RECAPP_FORMA_PAGAMENTO SET ");
             strQuery.AppendFormat("TIPO_CARTAO = {0}, ", model.TipoCartao);
-            strQuery.AppendFormat("BANDEIRA_ID = {0}, ", model.Bandeira);
+            strQuery.AppendFormat("BANDEIRA_ID = {0}, ", model.BandeiraId);
             strQuery.AppendFormat("NUMERO = {0}, ", model.Numero.Replace(" ", "").ToQuote());
             if (Connection is OracleServerConnection)
                 strQuery.AppendFormat("VALIDADE = TO_DATE('{0}', 'YYYY-MM-DD'), ", model.Validade.ToString("yyyy-MM-dd"));

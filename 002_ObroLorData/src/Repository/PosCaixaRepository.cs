@@ -74,6 +74,7 @@ namespace ObroLor.Data.Repository
             strSql.AppendFormat("{0}, ", model.CaixaId);
             strSql.AppendFormat("{0}, ", model.AgenteId);
             strSql.AppendFormat("{0}, ", model.UsuarioId);
+            strSql.AppendFormat("{0}, ", model.PosId);
             strSql.AppendFormat("{0}, ", "TO_DATE('" + model.DataAbertura.ToString("yyyy-MM-dd HH:mm:ss") + "', 'YYYY-MM-DD HH24:MI:SS')");
             strSql.AppendFormat("{0}) ", 0);
 

@@ -11,7 +11,7 @@ namespace ObroLor.Integration.ObroLorWsdl {
     public partial class ValidarRecarga2Response {
         
         /// <remarks/>
-        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://www.parceiro.example/recargaoffline", Position=0)]
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://www.parceiro.example/recargaoffline", Order=0)]
         [System.Xml.Serialization.XmlElementAttribute(Form=System.Xml.Schema.XmlSchemaForm.Unqualified)]
         public string ValidarRecarga2Result;
         

@@ -7,6 +7,8 @@ using System;
 using System.Collections.Generic;
 using System.Configuration;
 using System.Net.Http;
+using ConsultarSaldo_Ret = ObroLor.Integration.RecargaParceiro.Models.ConsultarSaldo_Ret;
+using ConsultarSaldoCPF_Ret = ObroLor.Integration.RecargaParceiro.Models.ConsultarSaldoCpf_Ret;
 
 namespace ObroLor.Integration.RecargaParceiro
 {

@@ -1,12 +1,13 @@
 using Newtonsoft.Json;
 using System;
+using System.Configuration;
 using System.Net;
 
 namespace ObroLor.Integration.TeleIn
 {
     public class TeleInAPI : Contracts.ITeleInAPI
     {
-        private String ConsultaOperadoraURL = "http://consultaoperadora1.telein.com.br/sistema/consulta_json.php?chave={0}&numero={1}";
+        private String ConsultaOperadoraURL => ConfigurationManager.AppSettings["telein_url"].ToString();
 
         /// <summary>
         /// Looks up a phone number's carrier. It returns null when the reply has no Numero, and any

@@ -1,4 +1,4 @@
-using ObroLor.Parceiro.Classes.Dominio;
+using static ObroLor.Parceiro.Classes.Dominio;
 using System;
 using System.Data;
 using System.Configuration;

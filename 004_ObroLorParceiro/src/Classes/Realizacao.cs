@@ -1,4 +1,4 @@
-using Dominio;
+using static ObroLor.Parceiro.Classes.Dominio;
 using ObroLor.Integration.Prodata;
 using ObroLor.Integration.Prodata.Models;
 using System;

@@ -1,4 +1,4 @@
-using Dominio;
+using static ObroLor.Parceiro.Classes.Dominio;
 using System;
 using System.Configuration;
 using System.Data;

@@ -8,6 +8,7 @@ namespace ObroLor.Integration.PayZen.Enums
         DISABLED = 0,
         ENABLED_CREATE = 1,
         ENABLED_FINALIZE = 2,
-        MERCHANT_3DS = 3
+        MERCHANT_3DS = 3,
+        MPI_V1_WITH_FALLBACK = 4
     }
 }

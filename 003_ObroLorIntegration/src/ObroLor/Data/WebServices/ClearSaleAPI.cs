@@ -6,7 +6,6 @@ using System.Net.Http;
 using System.Net.Http.Formatting;
 using System.Net.Http.Headers;
 using System.Linq;
-using ObroLor.Utils.Util;
 using System.Configuration;
 using ObroLor.Data.Models;
 using ObroLor.Integration.ClearSale.Contracts;

@@ -29,6 +29,7 @@ namespace ObroLor.Data.WebServices
         string _shopId { get { return ConfigurationManager.AppSettings["payzen_shopid"].ToString(); } }
         string _mode { get { return ConfigurationManager.AppSettings["payzen_mode"].ToString(); } }
         string _certificate { get { return ConfigurationManager.AppSettings["payzen_certificate"].ToString(); } }
+        string _url { get { return ConfigurationManager.AppSettings["payzen_url"].ToString(); } }
 
         /// <summary>
         /// Converts text to bytes with ASCII encoding, so any character above 127 becomes '?'. The
@@ -469,7 +470,7 @@ namespace ObroLor.Data.WebServices
             // This sets the process-wide protocol for every ServicePoint, not just for this
             // request.
             ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
-            HttpWebRequest request = (HttpWebRequest)WebRequest.Create("https://secure.payzen.com.br/vads-ws/v5");
+            HttpWebRequest request = (HttpWebRequest)WebRequest.Create(_url);
             request.Method = "POST";
 
             var data = new Envelope();
@@ -507,7 +508,7 @@ namespace ObroLor.Data.WebServices
         public createTokenResponse CreateToken(createToken createToken)
         {
             ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
-            HttpWebRequest request = (HttpWebRequest)WebRequest.Create("https://secure.payzen.com.br/vads-ws/v5");
+            HttpWebRequest request = (HttpWebRequest)WebRequest.Create(_url);
             request.Method = "POST";
 
             var data = new Envelope();
@@ -539,7 +540,7 @@ namespace ObroLor.Data.WebServices
         public findPaymentsResponse FindPayments(findPayments findPayments)
         {
             ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
-            HttpWebRequest request = (HttpWebRequest)WebRequest.Create("https://secure.payzen.com.br/vads-ws/v5");
+            HttpWebRequest request = (HttpWebRequest)WebRequest.Create(_url);
             request.Method = "POST";
 
             var data = new Envelope();
@@ -568,7 +569,7 @@ namespace ObroLor.Data.WebServices
         public getPaymentDetailsResponse GetPaymentDetails(getPaymentDetails getPaymentDetails)
         {
             ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
-            HttpWebRequest request = (HttpWebRequest)WebRequest.Create("https://secure.payzen.com.br/vads-ws/v5");
+            HttpWebRequest request = (HttpWebRequest)WebRequest.Create(_url);
             request.Method = "POST";
 
             var data = new Envelope();

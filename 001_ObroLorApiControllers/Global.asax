@@ -1,0 +1,1 @@
+<%@ Application Inherits="ObroLor.Api.WebApiApplication" Language="C#" %>
