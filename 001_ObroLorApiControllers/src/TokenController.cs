@@ -2,14 +2,14 @@ using Newtonsoft.Json;
 using ObroLor.Data;
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.Linq;
 using System.Net;
 using System.Net.Http.Formatting;
 using System.Security.Claims;
+using System.Security.Cryptography;
 using System.Text;
-using System.Web;
 using System.Web.Http;
-using System.Web.Security;
 
 namespace ObroLor.Api.Controllers
 {
@@ -17,12 +17,13 @@ namespace ObroLor.Api.Controllers
     /// POST /token (form): grant_type (password ou client_credentials), username, password, client_id, client_secret
     /// e session_id (sessão do fingerprint da ClearSale). Devolve um ticket protegido com as claims que o
     /// BaseController lê: ClienteId, UsuarioId, AgenteId (rede agente) e SessionId.
+    /// O ticket é "{claims em JSON, base64}.{HMAC-SHA256 com a chave "tokenChave", base64}". MachineKey.Protect não
+    /// serve fora do ASP.NET no Mono: troca o sistema de configuração do processo e as AppSettings somem.
     /// </summary>
     public class TokenController : ApiController
     {
         public const decimal ClienteRedeAgente = 6;
         private const int ExpiraEmSegundos = 86400;
-        private const string Proposito = "ObroLor.Api.Token";
 
         [HttpPost, AllowAnonymous]
         public IHttpActionResult Post(FormDataCollection form)
@@ -70,9 +71,9 @@ namespace ObroLor.Api.Controllers
 
             claims["Expira"] = DateTime.UtcNow.AddSeconds(ExpiraEmSegundos).Ticks.ToString();
 
-            var ticket = MachineKey.Protect(Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(claims)), Proposito);
+            var corpo = Convert.ToBase64String(Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(claims)));
 
-            return Ok(new { access_token = HttpServerUtility.UrlTokenEncode(ticket), token_type = "bearer", expires_in = ExpiraEmSegundos });
+            return Ok(new { access_token = corpo + "." + Assinar(corpo), token_type = "bearer", expires_in = ExpiraEmSegundos });
         }
 
         /// <summary>
@@ -82,8 +83,11 @@ namespace ObroLor.Api.Controllers
         {
             try
             {
-                var bytes = MachineKey.Unprotect(HttpServerUtility.UrlTokenDecode(token), Proposito);
-                var claims = JsonConvert.DeserializeObject<Dictionary<string, string>>(Encoding.UTF8.GetString(bytes));
+                var partes = token.Split('.');
+                if (partes.Length != 2 || partes[1] != Assinar(partes[0]))
+                    return null;
+
+                var claims = JsonConvert.DeserializeObject<Dictionary<string, string>>(Encoding.UTF8.GetString(Convert.FromBase64String(partes[0])));
 
                 if (new DateTime(long.Parse(claims["Expira"]), DateTimeKind.Utc) < DateTime.UtcNow)
                     return null;
@@ -95,6 +99,12 @@ namespace ObroLor.Api.Controllers
             {
                 return null;
             }
+        }
+
+        private static string Assinar(string corpo)
+        {
+            using (var hmac = new HMACSHA256(Encoding.UTF8.GetBytes(ConfigurationManager.AppSettings["tokenChave"])))
+                return Convert.ToBase64String(hmac.ComputeHash(Encoding.UTF8.GetBytes(corpo)));
         }
     }
 }

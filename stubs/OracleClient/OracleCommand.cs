@@ -1,5 +1,5 @@
 // Stands in for System.Data.OracleClient.OracleCommand (Microsoft's Oracle provider), handing on to
-// MySqlConnector. Text commands run as given; a stored procedure is called by parameter name, the
+// MySqlConnector. Text commands run as given (a DELETE without FROM gets one); a stored procedure is called by parameter name, the
 // way the Framework's provider binds "SP(p => :p, ...)".
 using System.Collections.Generic;
 using System.Globalization;
@@ -29,7 +29,7 @@ namespace System.Data.OracleClient
         public string CommandText { get; set; }
         public CommandType CommandType { get; set; } = CommandType.Text;
         public OracleConnection Connection { get; set; }
-        public OracleTransaction Transaction { get; set; }
+        internal OracleTransaction Transaction { get; set; }
         public OracleParameterCollection Parameters { get; } = new OracleParameterCollection();
 
         public int ExecuteNonQuery()

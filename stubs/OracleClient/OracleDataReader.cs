@@ -73,16 +73,7 @@ namespace System.Data.OracleClient
         public int RecordsAffected { get; }
         public int FieldCount => _Names.Length;
 
-        public DataTable GetSchemaTable()
-        {
-            var table = new DataTable("SchemaTable");
-            table.Columns.Add("ColumnName", typeof(string));
-            table.Columns.Add("ColumnOrdinal", typeof(int));
-            table.Columns.Add("DataType", typeof(Type));
-            for (int i = 0; i < _Names.Length; i++)
-                table.Rows.Add(_Names[i], i, _Types[i]);
-            return table;
-        }
+        public DataTable GetSchemaTable() => throw new NotSupportedException();
 
         public string GetName(int i) => _Names[i];
         public string GetDataTypeName(int i) => _TypeNames[i];

@@ -1,14 +1,14 @@
 // Stand-in for TeleIn (carrier of a phone number): GET /telein/sistema/consulta_json.php?chave=..&numero=..
 // -> {"Portado":0,"Operadora":<code>,"Numero":<numero>}. A mobile number (11 digits: DDD without zeros, then 9) gets its carrier
 // from the digit after the 9, with codes of TeleIn/Models/Operadoras.cs: 0-1 OI 553070, 2-3 CLARO 553016, 4-5 TIM 553102,
-// 6-8 VIVO 553097, 9 NEXTEL 553066. Anything else is not found: "Numero" null.
+// 6, 8 and 9 VIVO 553097, 7 NEXTEL 553066. Anything else is not found: "Numero" null.
 using System.Linq;
 
 namespace ObroLor.Stubs
 {
     public static class TeleIn
     {
-        static readonly int[] operadoraPorDigito = { 553070, 553070, 553016, 553016, 553102, 553102, 553097, 553097, 553097, 553066 };
+        static readonly int[] operadoraPorDigito = { 553070, 553070, 553016, 553016, 553102, 553102, 553097, 553066, 553097, 553097 };
 
         public static Resp Handle(Req r)
         {
