@@ -4,6 +4,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Net.Http.Headers;
+using System.Text;
 using System.Web.Http;
 using Newtonsoft.Json.Linq;
 using ObroLor.Api;
@@ -101,6 +102,15 @@ namespace ObroLor.Tests
                 Assert.Equal(HttpStatusCode.Unauthorized, api.GetAsync("api/usuario/getparametros").Result.StatusCode);
 
                 var token = AccessToken(Token(api, "password", "1", "obrolor-app", "12345678909", "senha123"));
+
+                // a ticket whose claims were changed is refused
+                var partes = token.Split('.');
+                var claims = JObject.Parse(Encoding.UTF8.GetString(Convert.FromBase64String(partes[0])));
+                claims["UsuarioId"] = "2";
+                var forjado = Convert.ToBase64String(Encoding.UTF8.GetBytes(claims.ToString())) + "." + partes[1];
+                api.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", forjado);
+                Assert.Equal(HttpStatusCode.Unauthorized, api.GetAsync("api/usuario/getparametros").Result.StatusCode);
+
                 api.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
 
                 // Usuario has Get(), GetParametros() and GetIPAddress() on GET without parameters
