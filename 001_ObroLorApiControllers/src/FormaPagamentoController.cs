@@ -107,11 +107,12 @@ namespace ObroLor.Api.Controllers
         public IHttpActionResult Put(int id, FormaPagamentoModel model)
         {
             model.UsuarioId = UsuarioId;
+            model.FormaPagamentoId = id;
             var usuario = UnitOfWork.UsuarioRepository.Find(UsuarioId);
             model.Token = ValidarFormaPagamento(model, usuario);
 
             UnitOfWork.BeginTransaction();
-            UnitOfWork.FormaPagamentoRepository.Insert(model);
+            UnitOfWork.FormaPagamentoRepository.Update(model);
             UnitOfWork.Commit();
 
             return Ok(GetData(model));

@@ -94,7 +94,7 @@ namespace ObroLor.Api.Controllers
                     valDinTmp += ct.Valor;
                 }
 
-                if (model.ValCred + model.ValDeb + model.ValDin != valDinTmp)
+                if (model.ValCred + model.ValDeb + model.ValDin + model.ValPix != valDinTmp)
                 {
                     throw new RecargaParceiroException(103, "Total da transação não confere com a soma dos valores dos cartões transporte");
                 }
@@ -119,6 +119,7 @@ namespace ObroLor.Api.Controllers
                     ValDin = model.ValDin,
                     ValDeb = model.ValDeb,
                     ValCred = model.ValCred,
+                    ValPix = model.ValPix,
                     AtmComissao_Id = null,
                     AtmSangria_Id = null,
                     TipoDisp = 0
@@ -208,7 +209,8 @@ namespace ObroLor.Api.Controllers
                     TipoDisp = 1,
                     AgenteId = this.AgenteId,
                     UsuarioId = this.UsuarioId,
-                    CaixaId = posCaixa.CaixaId
+                    CaixaId = posCaixa.CaixaId,
+                    VersaoPos = model.VersaoPos
                 };
 
                 atmTransacao.AtmTransacao_Id = UnitOfWork.AtmTransacaoRepository.GetNewSequence();
@@ -732,6 +734,9 @@ namespace ObroLor.Api.Controllers
 
                 decimal ValorComissao = (comissaoDin + comissaoDeb + comissaoCred + comissaoDinTarifa + comissaoDebTarifa + comissaoCredTarifa);
 
+                //CÉDULAS (lidas antes de a sangria marcar as transações)
+                List<AtmCofreDinModel> listCofreCedulas = UnitOfWork.AtmTransacaoDinRepository.GetAtmCofreCedulas(model.Atm_Id);
+
                 UnitOfWork.BeginTransaction();
 
                 var atmSangria = new AtmSangriaModel()
@@ -816,13 +821,9 @@ namespace ObroLor.Api.Controllers
                     Data = atmSangria.Data,
                     IdParceiro = model.IdParceiro,
                     ValorSangria = atmSangria.Valor,
-                    ValorComissao = 0.0m,
+                    ValorComissao = ValorComissao,
                     Cedulas = new List<Cedula>()
                 };
-
-                //CÉDULAS
-                List<AtmCofreDinModel> listCofreCedulas = new List<AtmCofreDinModel>();
-                listCofreCedulas = UnitOfWork.AtmTransacaoDinRepository.GetAtmCofreCedulas(model.Atm_Id);
 
                 foreach (var cedula in listCofreCedulas)
                 {

@@ -289,6 +289,7 @@ namespace ObroLor.Api.Controllers
             try
             {
                 ICollection<RecargaModel> models = UnitOfWork.RecargaRepository.GetBySituacao(RecargaSituacao.Processando, RecargaTipo.CartaoCredito);
+                BindRecarga(models);
 
                 foreach (RecargaModel recarga in models)
                 {

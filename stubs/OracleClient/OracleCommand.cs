@@ -60,7 +60,8 @@ namespace System.Data.OracleClient
 
         MySqlCommand Create(string text)
         {
-            return new MySqlCommand(text, Connection.Inner, Transaction?.Inner);
+            // A committed or rolled-back transaction counts as none, as the Framework's provider drops a completed one.
+            return new MySqlCommand(text, Connection.Inner, Transaction?.Inner.Connection != null ? Transaction.Inner : null);
         }
 
         // MariaDB procedures have no parameter defaults: every declared parameter is passed in its

@@ -11,7 +11,7 @@ namespace ObroLor.Data.Repository
 
         protected readonly IBaseConnection Connection;
 
-        private readonly string _SelectCommand = "SELECT BANDEIRA_ID, BANDEIRA, VALOR, ICONE, ATIVO, VALIDAR FROM RECAPP_BANDEIRA WHERE 1 = 1";
+        private readonly string _SelectCommand = "SELECT BANDEIRA_ID, BANDEIRA, VALOR, ICONE, ATIVO, VALIDAR, CLEAR_SALE_CODE FROM RECAPP_BANDEIRA WHERE 1 = 1";
 
         public BandeiraRepository(IBaseConnection connection)
         {

@@ -85,7 +85,7 @@ namespace ObroLor.Data.Repository
             strQuery.Append("INSERT INTO RECAPP_FORMA_PAGAMENTO (FORMA_PAGAMENTO_ID, USUARIO_ID, TIPO_CARTAO, BANDEIRA_ID, NUMERO, VALIDADE, CODIGO_SEGURANCA, NOME, TOKEN) VALUES (");
             strQuery.AppendFormat("{0}, ", model.FormaPagamentoId);
             strQuery.AppendFormat("{0}, ", model.UsuarioId);
-            strQuery.AppendFormat("{0}, ", 0);
+            strQuery.AppendFormat("{0}, ", model.TipoCartao);
             strQuery.AppendFormat("{0}, ", model.BandeiraId);
             strQuery.AppendFormat("{0}, ", model.Numero.Replace(" ", "").ToQuote());
 

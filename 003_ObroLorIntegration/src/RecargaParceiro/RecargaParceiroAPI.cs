@@ -27,17 +27,20 @@ namespace ObroLor.Integration.RecargaParceiro
         }
 
         /// <summary>
-        /// Each read builds a fresh MD5 of user, configured password and the current second, so two
-        /// reads within one call can differ if the clock ticks between them.
+        /// Each read builds a fresh MD5 of user, configured password and the current second, and keeps
+        /// that clock read in _DataHora, which the call sends as its date.
         /// </summary>
         private string _Senha
         {
             get
             {
                 string _Senha = ConfigurationManager.AppSettings["RecargaParceiroSenha"].ToString();
-                return QuoteInject.ToMD5(_Usuario + _Senha + DateTime.Now.ToString("yyyyMMddHHmmss"));
+                _DataHora = DateTime.Now;
+                return QuoteInject.ToMD5(_Usuario + _Senha + _DataHora.ToString("yyyyMMddHHmmss"));
             }
         }
+
+        private DateTime _DataHora;
 
         #region Factory
 
@@ -54,7 +57,7 @@ namespace ObroLor.Integration.RecargaParceiro
                 _Usuario, 
                 _Senha,
                 cartaoTransporte.CartaoTransporteId.ToString(),
-                DateTime.Now,
+                _DataHora,
                 cartaoTransporte.CartaoTransporte,
                 (int?)1);
 
@@ -80,7 +83,7 @@ namespace ObroLor.Integration.RecargaParceiro
                     _Usuario,
                     _Senha,
                     item.RecargaCartaoTransporteId.ToString(),
-                    DateTime.Now,
+                    _DataHora,
                     item.Valor,
                     item.CartaoTransporte,
                     (int?)1);
@@ -104,7 +107,7 @@ namespace ObroLor.Integration.RecargaParceiro
                     _Usuario,
                     _Senha,
                     item.RecargaCartaoTransporteId.ToString(),
-                    DateTime.Now,
+                    _DataHora,
                     (int?)1,
                     0);
 
@@ -127,7 +130,7 @@ namespace ObroLor.Integration.RecargaParceiro
                     _Usuario,
                     _Senha,
                     item.RecargaCartaoTransporteId.ToString(),
-                    DateTime.Now,
+                    _DataHora,
                     0,
                     0);
 
@@ -153,7 +156,7 @@ namespace ObroLor.Integration.RecargaParceiro
                 _Usuario,
                 _Senha,
                 cartaoTransporte.CartaoTransporteId.ToString(),
-                DateTime.Now,
+                _DataHora,
                 cartaoTransporte.CartaoTransporte,
                 canal,
                 (int?)1);
@@ -177,7 +180,7 @@ namespace ObroLor.Integration.RecargaParceiro
                 _Usuario,
                 _Senha,
                 cartaoTransporte.CartaoTransporteId.ToString(),
-                DateTime.Now,
+                _DataHora,
                 cartaoTransporte.CartaoTransporte,
                 cpf,
                 (int?)1);
@@ -194,8 +197,7 @@ namespace ObroLor.Integration.RecargaParceiro
         }
 
         /// <summary>
-        /// Caller-supplied credentials with channel 6. The hash takes the configured user, not the
-        /// user argument, while the request sends the argument.
+        /// Caller-supplied credentials with channel 6.
         /// </summary>
         public CartaoTransporteModel ValidaRecarga(
             string usuario,
@@ -205,7 +207,7 @@ namespace ObroLor.Integration.RecargaParceiro
             // One timestamp serves both the hash and the request, so the two always agree.
             DateTime now = DateTime.Now;
 
-            senha = QuoteInject.ToMD5(_Usuario + senha + now.ToString("yyyyMMddHHmmss"));
+            senha = QuoteInject.ToMD5(usuario + senha + now.ToString("yyyyMMddHHmmss"));
 
             ValidarRecarga_Ret retorno = Service.ValidarRecarga(
                 usuario,
@@ -235,7 +237,7 @@ namespace ObroLor.Integration.RecargaParceiro
         {
             DateTime now = DateTime.Now;
 
-            senha = QuoteInject.ToMD5(_Usuario + senha + now.ToString("yyyyMMddHHmmss"));
+            senha = QuoteInject.ToMD5(usuario + senha + now.ToString("yyyyMMddHHmmss"));
 
             ValidarRecarga2_Ret retorno = Service.ValidarRecarga2(
                 usuario,
@@ -267,7 +269,7 @@ namespace ObroLor.Integration.RecargaParceiro
         {
             DateTime now = DateTime.Now;
 
-            senha = QuoteInject.ToMD5(_Usuario + senha + now.ToString("yyyyMMddHHmmss"));
+            senha = QuoteInject.ToMD5(usuario + senha + now.ToString("yyyyMMddHHmmss"));
 
             foreach (var cartaoTransporte in cartoesTransporte)
             {
@@ -298,7 +300,7 @@ namespace ObroLor.Integration.RecargaParceiro
         {
             DateTime now = DateTime.Now;
 
-            senha = QuoteInject.ToMD5(_Usuario + senha + now.ToString("yyyyMMddHHmmss"));
+            senha = QuoteInject.ToMD5(usuario + senha + now.ToString("yyyyMMddHHmmss"));
 
             foreach (var cartaoTransporte in cartoesTransporte)
             {
@@ -326,7 +328,7 @@ namespace ObroLor.Integration.RecargaParceiro
         {
             DateTime now = DateTime.Now;
 
-            senha = QuoteInject.ToMD5(_Usuario + senha + now.ToString("yyyyMMddHHmmss"));
+            senha = QuoteInject.ToMD5(usuario + senha + now.ToString("yyyyMMddHHmmss"));
 
             foreach (var cartaoTransporte in cartoesTransporte)
             {
@@ -355,7 +357,7 @@ namespace ObroLor.Integration.RecargaParceiro
         {
             DateTime now = DateTime.Now;
 
-            senha = QuoteInject.ToMD5(_Usuario + senha + now.ToString("yyyyMMddHHmmss"));
+            senha = QuoteInject.ToMD5(usuario + senha + now.ToString("yyyyMMddHHmmss"));
 
             foreach (var cartaoTransporte in cartoesTransporte)
             {
