@@ -88,7 +88,7 @@ namespace ObroLor.Api.Controllers
             {
                 var atm = UnitOfWork.AtmRepository.GetAtmConfiguracoesBobina(request.AtmId);
                 if (atm == null) return Ok(new Response(102, "ATM não encontrado"));
-                if(atm.TokenBobina != request.Token) return Ok(new Response(102, "Token inválido"));
+                if(atm.TokenBobina == null || atm.TokenBobina != request.Token) return Ok(new Response(102, "Token inválido"));
 
 
                 UnitOfWork.BeginTransaction();

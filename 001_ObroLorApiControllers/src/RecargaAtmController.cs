@@ -860,10 +860,12 @@ namespace ObroLor.Api.Controllers
                     {
                         Atm_Id = result.Atm_Id,
                         Serial = result.Serial,
+                        Nome = result.Nome,
                         IdParceiro = result.IdParceiro,
                         RecCred = Convert.ToBoolean(result.RecCred),
                         RecDeb = Convert.ToBoolean(result.RecDeb),
                         RecDin = Convert.ToBoolean(result.RecDin),
+                        RecPix = Convert.ToBoolean(result.RecPix),
                         RecCredCel = Convert.ToBoolean(result.RecCredCel),
                         RecDebCel = Convert.ToBoolean(result.RecDebCel),
                         RecDinCel = Convert.ToBoolean(result.RecDinCel),
