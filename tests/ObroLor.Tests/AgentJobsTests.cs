@@ -16,6 +16,7 @@ using ObroLor.Data;
 using ObroLor.Data.Models;
 using ObroLor.Utils;
 using Xunit;
+using static ObroLor.Tests.Programa;
 
 namespace ObroLor.Tests
 {
@@ -24,25 +25,8 @@ namespace ObroLor.Tests
     // (its id is also the POS id) and POS user, so totals don't depend on other runs.
     public class AgentJobsTests
     {
-        private const string Conexao = "Server=127.0.0.1;Port=3307;Database=OBROLOR;User ID=obrolor;Password=obrolor";
         private static int _id = (int)(DateTime.Now.Ticks / TimeSpan.TicksPerSecond % 10000000) * 100;
         private static readonly Random Sorteio = new Random();
-
-        private static HttpClient Api()
-        {
-            var config = new HttpConfiguration();
-            WebApiConfig.Register(config);
-            return new HttpClient(new HttpServer(config)) { BaseAddress = new Uri("http://localhost/") };
-        }
-
-        private static JToken Enviar(HttpClient api, HttpMethod metodo, string url, object corpo = null)
-        {
-            var pedido = new HttpRequestMessage(metodo, url);
-            if (corpo != null)
-                pedido.Content = new StringContent(JsonConvert.SerializeObject(corpo), Encoding.UTF8, "application/json");
-            var texto = api.SendAsync(pedido).Result.Content.ReadAsStringAsync().Result;
-            return string.IsNullOrEmpty(texto) ? null : JToken.Parse(texto);
-        }
 
         private static void Entrar(HttpClient api, string login, string senha)
         {
@@ -52,17 +36,6 @@ namespace ObroLor.Tests
             };
             var token = (string)JObject.Parse(api.PostAsync("token", new FormUrlEncodedContent(campos)).Result.Content.ReadAsStringAsync().Result)["access_token"];
             api.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
-        }
-
-        private static void Sql(string comando, params object[] valores)
-        {
-            using (var conexao = new MySqlConnection(Conexao))
-            using (var sql = new MySqlCommand(comando, conexao))
-            {
-                for (int i = 0; i < valores.Length; i++) sql.Parameters.AddWithValue("@p" + i, valores[i]);
-                conexao.Open();
-                sql.ExecuteNonQuery();
-            }
         }
 
         private static string Novo(int tamanho, Func<string, bool> valido)
@@ -113,20 +86,18 @@ namespace ObroLor.Tests
 
         private static JToken Mail(string para)
         {
-            using (var cliente = new WebClient())
-                return JArray.Parse(cliente.DownloadString("http://127.0.0.1:9100/_stub/mail")).LastOrDefault(m => m["to"].ToString().Contains(para));
+            return Guardados("mail").LastOrDefault(m => m["to"].ToString().Contains(para));
         }
 
         private static JToken Sms(string celular)
         {
-            using (var cliente = new WebClient { Encoding = Encoding.UTF8 })
-                return JArray.Parse(cliente.DownloadString("http://127.0.0.1:9100/_stub/sms")).LastOrDefault(m => (string)m["to"] == "55" + new string(celular.Where(char.IsDigit).ToArray()));
+            return Guardados("sms").LastOrDefault(m => (string)m["to"] == "55" + new string(celular.Where(char.IsDigit).ToArray()));
         }
 
         [Fact]
         public void S1_Caixa_AbreListaEFecha_ComComissaoEBoletoDoBancoDoBrasilPorEmail()
         {
-            using (var api = Api())
+            using (var api = Programa.Api())
             {
                 var (agente, cpf) = NovoAgente(api, pagBolCaixa: 0);
                 Entrar(api, cpf, cpf);
@@ -164,7 +135,7 @@ namespace ObroLor.Tests
         [Fact]
         public void S2_Relatorios_ParcialBoletoEmAbertoComImagemEReenvioPorEmail()
         {
-            using (var api = Api())
+            using (var api = Programa.Api())
             {
                 var (agente, cpf) = NovoAgente(api, pagBolCaixa: 1);
                 Entrar(api, cpf, cpf);
@@ -192,7 +163,7 @@ namespace ObroLor.Tests
         [Fact]
         public void S3_UsuarioPos_InsereAlteraTrocaSenhaPorTokenEApaga()
         {
-            using (var api = Api())
+            using (var api = Programa.Api())
             {
                 var cpf = Novo(11, Validation.ValidarCPF);
                 var celular = "(11) 9" + Novo(8, _ => true);
@@ -225,7 +196,7 @@ namespace ObroLor.Tests
         [Fact]
         public void UsuarioPos_Inserir_ConfereCpfECnpj()
         {
-            using (var api = Api())
+            using (var api = Programa.Api())
             {
                 Func<string, string> inserir = doc => (string)Enviar(api, HttpMethod.Post, "api/posusuario/inserir",
                     new { Nome = "Loja", CPFCNPJ = doc, Email = "loja@example.com", Celular = "(11) 98888-0000", AgenteId = 1, Ativo = 0 })["Message"];
@@ -240,7 +211,7 @@ namespace ObroLor.Tests
         [Fact]
         public void Abrir_RecusaQuandoODevidoPassaOLimiteDeCredito()
         {
-            using (var api = Api())
+            using (var api = Programa.Api())
             {
                 var (agente, cpf) = NovoAgente(api, pagBolCaixa: 1, limite: 50m);
                 Sql("INSERT INTO RECPOS_MOV (MOV_ID, MOVTIPO_ID, AGENTE_ID, POS_ID, DATAMOV, DATALANC, DC, VALOR, CONSOLIDADO) VALUES (NEXTVAL(RECPOS_MOV_ID), 2, @p0, @p0, NOW(), NOW(), 'D', 60, 0)", agente);
@@ -254,7 +225,7 @@ namespace ObroLor.Tests
         [Fact]
         public void Fechar_SemBoletoQuandoODevidoFicaAbaixoDoMinimo()
         {
-            using (var api = Api())
+            using (var api = Programa.Api())
             {
                 var (agente, cpf) = NovoAgente(api, pagBolCaixa: 0);
                 Entrar(api, cpf, cpf);

@@ -10,6 +10,7 @@ using Newtonsoft.Json.Linq;
 using ObroLor.Api;
 using ObroLor.Api.Controllers;
 using Xunit;
+using static ObroLor.Tests.Programa;
 
 namespace ObroLor.Tests
 {
@@ -17,13 +18,6 @@ namespace ObroLor.Tests
     // "obrolor-pos"), app user 1 (CPF 12345678909 / senha123), POS user 1 of agent 1 (CPF 86271383033 / pos123).
     public class ApiTests
     {
-        private static HttpClient Api()
-        {
-            var config = new HttpConfiguration();
-            WebApiConfig.Register(config);
-            return new HttpClient(new HttpServer(config)) { BaseAddress = new Uri("http://localhost/") };
-        }
-
         private static HttpResponseMessage Token(HttpClient api, string grantType, string clientId, string clientSecret,
                                                  string username = null, string password = null)
         {
@@ -48,7 +42,7 @@ namespace ObroLor.Tests
         [Fact]
         public void Token_ChecksTheClientSecret_ClientCredentialsGiveOnlyClienteId()
         {
-            using (var api = Api())
+            using (var api = Programa.Api())
             {
                 var errado = Token(api, "client_credentials", "2", "errado");
                 Assert.Equal(HttpStatusCode.BadRequest, errado.StatusCode);
@@ -65,7 +59,7 @@ namespace ObroLor.Tests
         [Fact]
         public void Token_PasswordGrant_ChecksTheAppUserPassword()
         {
-            using (var api = Api())
+            using (var api = Programa.Api())
             {
                 var errada = Token(api, "password", "1", "obrolor-app", "12345678909", "errada");
                 Assert.Equal(HttpStatusCode.BadRequest, errada.StatusCode);
@@ -82,7 +76,7 @@ namespace ObroLor.Tests
         [Fact]
         public void Token_PosNetworkClient_ChecksThePosUserAndGivesAgenteId()
         {
-            using (var api = Api())
+            using (var api = Programa.Api())
             {
                 // the app user's login is no POS user
                 Assert.Equal(HttpStatusCode.BadRequest, Token(api, "password", "6", "obrolor-pos", "12345678909", "senha123").StatusCode);
@@ -97,7 +91,7 @@ namespace ObroLor.Tests
         [Fact]
         public void Route_PicksTheActionByName_AndAuthorizeNeedsTheBearerToken()
         {
-            using (var api = Api())
+            using (var api = Programa.Api())
             {
                 Assert.Equal(HttpStatusCode.Unauthorized, api.GetAsync("api/usuario/getparametros").Result.StatusCode);
 
@@ -124,7 +118,7 @@ namespace ObroLor.Tests
         [Fact]
         public void GetLastConfirm_AnswersOnlyWithTheFixedToken()
         {
-            using (var api = Api())
+            using (var api = Programa.Api())
             {
                 Assert.Equal(HttpStatusCode.Unauthorized, api.GetAsync("api/transacao/getlastconfirm?serialNumber=ATM-0001").Result.StatusCode);
 

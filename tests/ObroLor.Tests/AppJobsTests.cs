@@ -12,6 +12,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using ObroLor.Api;
 using Xunit;
+using static ObroLor.Tests.Programa;
 
 namespace ObroLor.Tests
 {
@@ -20,7 +21,6 @@ namespace ObroLor.Tests
     // service (8081) and the stand-ins (9100). Each test signs up its own user; the seeded user 1 (Maria) is only read.
     public class AppJobsTests
     {
-        private const string Conexao = "Server=127.0.0.1;Port=3307;Database=OBROLOR;User ID=obrolor;Password=obrolor";
         private const string Stubs = "http://127.0.0.1:9100/";
         private static readonly Random Sorteio = new Random();
 
@@ -28,11 +28,7 @@ namespace ObroLor.Tests
         // process switches Mono's configuration to the web's and the settings are lost), so those tests call the running program.
         private static HttpClient Api(bool noPrograma = false)
         {
-            if (noPrograma)
-                return new HttpClient { BaseAddress = new Uri("http://127.0.0.1:8080/") };
-            var config = new HttpConfiguration { IncludeErrorDetailPolicy = IncludeErrorDetailPolicy.Always };
-            WebApiConfig.Register(config);
-            return new HttpClient(new HttpServer(config)) { BaseAddress = new Uri("http://localhost/") };
+            return noPrograma ? new HttpClient { BaseAddress = new Uri("http://127.0.0.1:8080/") } : Programa.Api();
         }
 
         private static HttpResponseMessage Pedir(HttpClient api, HttpMethod metodo, string url, object corpo = null)
@@ -41,12 +37,6 @@ namespace ObroLor.Tests
             if (corpo != null)
                 pedido.Content = new StringContent(JsonConvert.SerializeObject(corpo), Encoding.UTF8, "application/json");
             return api.SendAsync(pedido).Result;
-        }
-
-        private static JToken Enviar(HttpClient api, HttpMethod metodo, string url, object corpo = null)
-        {
-            var texto = Pedir(api, metodo, url, corpo).Content.ReadAsStringAsync().Result;
-            return string.IsNullOrEmpty(texto) ? null : JToken.Parse(texto);
         }
 
         private static bool Entrar(HttpClient api, string cpf, string senha)
@@ -61,26 +51,9 @@ namespace ObroLor.Tests
             return token != null;
         }
 
-        private static object Escalar(string comando, params object[] valores)
-        {
-            using (var conexao = new MySqlConnection(Conexao))
-            using (var sql = new MySqlCommand(comando, conexao))
-            {
-                for (int i = 0; i < valores.Length; i++) sql.Parameters.AddWithValue("@p" + i, valores[i]);
-                conexao.Open();
-                return sql.ExecuteScalar();
-            }
-        }
-
         private static int SituacaoNoParceiro(JToken item)
         {
-            return Convert.ToInt32(Escalar("SELECT SITUACAO FROM RECPARCEIRO_RECARGA WHERE IDPARCEIRO = 1 AND UUID = @p0", (string)item["RecargaCartaoTransporteId"]));
-        }
-
-        private static JArray Guardados(string tipo)
-        {
-            using (var cliente = new HttpClient())
-                return JArray.Parse(cliente.GetStringAsync(Stubs + "_stub/" + tipo).Result);
+            return Convert.ToInt32(Sql("SELECT SITUACAO FROM RECPARCEIRO_RECARGA WHERE IDPARCEIRO = 1 AND UUID = @p0", (string)item["RecargaCartaoTransporteId"]));
         }
 
         private static string UltimoSms(string celular)
@@ -220,7 +193,7 @@ namespace ObroLor.Tests
                 NovoUsuario(api);
 
                 long id = NovoCartaoPagamento(api);
-                Assert.Equal(32, ((string)Escalar("SELECT TOKEN FROM RECAPP_FORMA_PAGAMENTO WHERE FORMA_PAGAMENTO_ID = @p0", id)).Length);
+                Assert.Equal(32, ((string)Sql("SELECT TOKEN FROM RECAPP_FORMA_PAGAMENTO WHERE FORMA_PAGAMENTO_ID = @p0", id)).Length);
                 Assert.Equal(1, (int)Enviar(api, HttpMethod.Get, "api/formapagamento/get/" + id)["TipoCartao"]);
 
                 Enviar(api, HttpMethod.Put, "api/formapagamento/put/" + id, new { BandeiraId = 2, TipoCartao = 2, Numero = "5555 5555 5555 4444", Validade = "2031-09-01",
@@ -323,7 +296,7 @@ namespace ObroLor.Tests
                 var pago = Recarregar(api, 1, null, 21m);
                 var desconhecido = Recarregar(api, 1, null, 22m);
                 foreach (var r in new[] { pago, desconhecido })
-                    Escalar("UPDATE RECAPP_RECARGA SET BOLETO = 0, SITUACAO = 3, FORMA_PAGAMENTO_ID = @p0 WHERE RECARGA_ID = @p1", cartao, (decimal)r["RecargaId"]);
+                    Sql("UPDATE RECAPP_RECARGA SET BOLETO = 0, SITUACAO = 3, FORMA_PAGAMENTO_ID = @p0 WHERE RECARGA_ID = @p1", cartao, (decimal)r["RecargaId"]);
                 // PayZen authorised the first one later
                 using (var cliente = new HttpClient())
                 {

@@ -14,6 +14,7 @@ using ObroLor.Api;
 using ObroLor.Data;
 using ObroLor.Data.Models;
 using Xunit;
+using static ObroLor.Tests.Programa;
 
 namespace ObroLor.Tests
 {
@@ -23,14 +24,11 @@ namespace ObroLor.Tests
     // its own id, serial, phone and mail), so totals don't depend on other runs.
     public class DeviceJobsTests
     {
-        private const string Conexao = "Server=127.0.0.1;Port=3307;Database=OBROLOR;User ID=obrolor;Password=obrolor";
         private static int _id = (int)(DateTime.Now.Ticks / TimeSpan.TicksPerSecond % 1000000) * 1000 + 500;
 
         private static HttpClient Api(string grantType = "client_credentials", string clientId = "2", string segredo = "obrolor-atm", string login = null, string senha = null)
         {
-            var config = new HttpConfiguration();
-            WebApiConfig.Register(config);
-            var api = new HttpClient(new HttpServer(config)) { BaseAddress = new Uri("http://localhost/") };
+            var api = Programa.Api();
             var campos = new Dictionary<string, string> { ["grant_type"] = grantType, ["client_id"] = clientId, ["client_secret"] = segredo };
             if (login != null) { campos["username"] = login; campos["password"] = senha; }
             var token = (string)JObject.Parse(api.PostAsync("token", new FormUrlEncodedContent(campos)).Result.Content.ReadAsStringAsync().Result)["access_token"];
@@ -38,27 +36,7 @@ namespace ObroLor.Tests
             return api;
         }
 
-        private static JToken Enviar(HttpClient api, HttpMethod metodo, string url, object corpo = null)
-        {
-            var pedido = new HttpRequestMessage(metodo, url);
-            if (corpo != null)
-                pedido.Content = new StringContent(JsonConvert.SerializeObject(corpo), Encoding.UTF8, "application/json");
-            var texto = api.SendAsync(pedido).Result.Content.ReadAsStringAsync().Result;
-            return string.IsNullOrEmpty(texto) ? null : JToken.Parse(texto);
-        }
-
         private static JToken Post(HttpClient api, string url, object corpo) => Enviar(api, HttpMethod.Post, url, corpo);
-
-        private static object Sql(string comando, params object[] valores)
-        {
-            using (var conexao = new MySqlConnection(Conexao))
-            using (var sql = new MySqlCommand(comando, conexao))
-            {
-                for (int i = 0; i < valores.Length; i++) sql.Parameters.AddWithValue("@p" + i, valores[i]);
-                conexao.Open();
-                return sql.ExecuteScalar();
-            }
-        }
 
         // a copy of ATM 1 (partner 1) with its own id, serial, withdrawal limits and support contacts, with an open cash box
         private static (int atm, string serial, string celular, string email) NovoAtm(decimal valMinSangria = 50m, decimal valMaxSangria = 2000m, int tipoDisp = 0, int? usuarioAut = null)
@@ -103,20 +81,14 @@ namespace ObroLor.Tests
             }
         }
 
-        private static JArray Stub(string tipo)
-        {
-            using (var cliente = new WebClient { Encoding = Encoding.UTF8 })
-                return JArray.Parse(cliente.DownloadString("http://127.0.0.1:9100/_stub/" + tipo));
-        }
-
         private static string Sms(string celular)
         {
-            return (string)Stub("sms").LastOrDefault(m => (string)m["to"] == "55" + new string(celular.Where(char.IsDigit).ToArray()))?["msg"];
+            return (string)Guardados("sms").LastOrDefault(m => (string)m["to"] == "55" + new string(celular.Where(char.IsDigit).ToArray()))?["msg"];
         }
 
         private static string Mail(string para)
         {
-            return (string)Stub("mail").LastOrDefault(m => m["to"].ToString().Contains(para))?["subject"];
+            return (string)Guardados("mail").LastOrDefault(m => m["to"].ToString().Contains(para))?["subject"];
         }
 
         private static object Recarga(int atm, (string numero, decimal valor)[] cartoes, decimal din = 0, decimal deb = 0, decimal cred = 0, decimal pix = 0)
@@ -245,7 +217,7 @@ namespace ObroLor.Tests
 
                 Assert.Equal("Transação pix não encontrada", (string)Post(api, "api/webhook/pix", new { integration_id = "x" + integracao })["Message"]);
                 Assert.Equal(0, (int)Post(api, "api/webhook/pix", new { integration_id = integracao, data = new { status = "PAID" } })["Code"]);
-                Assert.Contains(Stub("notificacao"), n => (string)n["numeroSerial"] == serial);
+                Assert.Contains(Guardados("notificacao"), n => (string)n["numeroSerial"] == serial);
 
                 Assert.Equal("Pagamento não realizado", (string)Post(api, "api/recargapix/confirmarrecebimentoqrcodepix", new { AtmTransacao_Id = id, NumeroSerial = serial })["Message"]);
                 using (var cliente = new WebClient()) cliente.UploadString("http://127.0.0.1:9100/_stub/bigpag/paid?integration_id=" + integracao, "");

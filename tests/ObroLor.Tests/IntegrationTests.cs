@@ -19,6 +19,7 @@ using ObroLor.Integration.PayZen.Models;
 using ObroLor.Integration.Prodata;
 using ObroLor.Integration.Prodata.Models;
 using Xunit;
+using static ObroLor.Tests.Programa;
 
 namespace ObroLor.Tests
 {
@@ -29,11 +30,6 @@ namespace ObroLor.Tests
     {
         private readonly UnitOfWorkAPI api = new UnitOfWorkAPI();
         private static readonly HttpClient stub = new HttpClient { BaseAddress = new Uri("http://127.0.0.1:9100/_stub/") };
-
-        private static JArray Guardados(string tipo)
-        {
-            return JArray.Parse(stub.GetStringAsync(tipo).Result);
-        }
 
         private static void MarcarPago(string rota)
         {
