@@ -105,7 +105,7 @@ namespace ObroLor.Api.Controllers
             if (!File.Exists(caminho))
                 Directory.CreateDirectory(caminho);
 
-            caminho += "/" + DateTime.Now.ToString("yyyyMMddHHmmss") + ".txt";
+            caminho += "/" + DateTime.Now.ToString("yyyyMMddHHmmss") + "_" + Guid.NewGuid().ToString("N") + ".txt";
 
             using (StreamWriter sw = new StreamWriter(caminho))
             {

@@ -27,6 +27,7 @@ namespace ObroLor.Api.Controllers
 
         private string ValidarFormaPagamento(FormaPagamentoModel model, UsuarioModel usuario)
         {
+            model.Bandeira = UnitOfWork.BandeiraRepository.Find(model.BandeiraId);
             if (model.Bandeira.Validar)
             {
                 var Token = new createToken
@@ -106,6 +107,9 @@ namespace ObroLor.Api.Controllers
         [HttpPut]
         public IHttpActionResult Put(int id, FormaPagamentoModel model)
         {
+            if (UnitOfWork.FormaPagamentoRepository.Find(id).UsuarioId != UsuarioId)
+                return NotFound();
+
             model.UsuarioId = UsuarioId;
             model.FormaPagamentoId = id;
             var usuario = UnitOfWork.UsuarioRepository.Find(UsuarioId);

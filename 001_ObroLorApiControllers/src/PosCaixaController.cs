@@ -157,6 +157,7 @@ namespace ObroLor.Api.Controllers
             var caixa = UnitOfWork.PosCaixaRepository.GetCaixaAbertoByAgenteUsuario(AgenteId, UsuarioId, model.PosId);
             if (caixa.CaixaId == 0)
             {
+                UnitOfWork.Rollback();
                 return BadRequest("Nenhum caixa aberto para esse usuário.");
             }
 
@@ -349,6 +350,7 @@ namespace ObroLor.Api.Controllers
                     d.SaveTo(fileStream);
                 }
             }
+            image.Dispose();
 
             return fileName;
         }

@@ -42,7 +42,7 @@ namespace ObroLor.Api.Controllers
         [HttpPost]
         public IHttpActionResult Inserir(PosUsuarioModel model)
         {
-            if (model.CPFCNPJ.Length <= 11 && !Validation.ValidarCPF(model.CPFCNPJ))
+            if (model.CPFCNPJ == null || model.CPFCNPJ.Length <= 11 && !Validation.ValidarCPF(model.CPFCNPJ))
             {
                 return BadRequest("CPF informado é inválido.");
             }
@@ -102,10 +102,16 @@ namespace ObroLor.Api.Controllers
 
             var posUsuario = UnitOfWork.PosUsuarioRepository.ExistCpfCnpj(model.CPFCNPJ);
             if (posUsuario.UsuarioId == 0)
+            {
+                UnitOfWork.Rollback();
                 return BadRequest("Usuário não encontrado");
+            }
 
             if (posUsuario.Token != model.Token)
+            {
+                UnitOfWork.Rollback();
                 return BadRequest("Operação inválida");
+            }
 
             UnitOfWork.PosUsuarioRepository.AlterarSenha(model);
 
@@ -120,6 +126,11 @@ namespace ObroLor.Api.Controllers
             UnitOfWork.BeginTransaction();
 
             model = UnitOfWork.PosUsuarioRepository.ExistCpfCnpj(model.CPFCNPJ);
+            if (model.UsuarioId == 0)
+            {
+                UnitOfWork.Rollback();
+                return BadRequest("Usuário não encontrado");
+            }
 
             UnitOfWork.PosUsuarioRepository.AlterarToken(model);
 
@@ -135,7 +146,10 @@ namespace ObroLor.Api.Controllers
 
             model = UnitOfWork.PosUsuarioRepository.ExistCpfCnpj(model.CPFCNPJ);
             if (model.UsuarioId == 0)
+            {
+                UnitOfWork.Rollback();
                 return BadRequest("Usuário não encontrado");
+            }
 
             UnitOfWork.PosUsuarioRepository.AlterarToken(model);
 
@@ -150,6 +164,7 @@ namespace ObroLor.Api.Controllers
             UnitOfWork.BeginTransaction();
 
             var posUsuario = UnitOfWork.PosUsuarioRepository.ExistCpfCnpj(model.CPFCNPJ);
+            UnitOfWork.Rollback();
             if (posUsuario.UsuarioId == 0)
                 return BadRequest("Usuário não encontrado");
 

@@ -506,7 +506,7 @@ namespace ObroLor.Api.Controllers
 
                 UnitOfWork.AtmTransacaoTEFRepository.Insert(TEF);
 
-                if (model.DebitoCredito.ToUpper() == "C")
+                if (model.DebitoCredito?.ToUpper() == "C")
                 {
                     UnitOfWork.AtmTransacaoRepository.UpdateToCredito(model.AtmTransacao_Id);
                 }
@@ -1032,7 +1032,6 @@ namespace ObroLor.Api.Controllers
         }
 
         [HttpGet]
-        [AllowAnonymous]
         public IHttpActionResult GetPOSConfig(string serial)
         {
             try

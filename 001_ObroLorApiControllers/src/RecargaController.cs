@@ -7,6 +7,7 @@ using ObroLor.Integration.ClearSale.Exceptions;
 using ObroLor.Integration.ClearSale.Models;
 using ObroLor.Integration.PayZen.Exceptions;
 using ObroLor.Integration.PayZen.Models;
+using ObroLor.Integration.RecargaParceiro.Exceptions;
 using ObroLor.Utils;
 using System;
 using System.Collections.Generic;
@@ -276,6 +277,9 @@ namespace ObroLor.Api.Controllers
         [HttpGet]
         public IHttpActionResult GetBoletoBase64(decimal recargaId)
         {
+            if (UnitOfWork.RecargaRepository.Find(recargaId).UsuarioId != UsuarioId)
+                return NotFound();
+
             ICollection<RecargaBoletoModel> recargaBoletos = UnitOfWork.RecargaBoletoRepository.GetByRecargaId(recargaId);
             byte[] bytes = File.ReadAllBytes(recargaBoletos.First().CaminhoBoleto);
             String file = Convert.ToBase64String(bytes);
@@ -378,6 +382,9 @@ namespace ObroLor.Api.Controllers
                     throw new Exception("Atenção: A forma de pagamento transferência entre contas foi desabilitada temporariamente!");
                 }
 
+                if (model.Boleto == RecargaTipo.CartaoCredito && UnitOfWork.FormaPagamentoRepository.Find(model.FormaPagamentoId.Value).UsuarioId != UsuarioId)
+                    throw new Exception("Forma de pagamento não encontrada.");
+
                 UnitOfWork.BeginTransaction();
 
                 model.ClienteId = ClienteId;
@@ -403,9 +410,11 @@ namespace ObroLor.Api.Controllers
 
                 UnitOfWork.BeginTransaction();
 
+                bool realizada = false;
                 try
                 {
                     UnitOfWorkAPI.RecargaParceiroAPI.RealizarRecarga(model);
+                    realizada = true;
 
                     UsuarioModel usuario = UnitOfWork.UsuarioRepository.Find(UsuarioId);
 
@@ -427,6 +436,10 @@ namespace ObroLor.Api.Controllers
                     SalvarLog(ex);
                     model.Situacao = RecargaSituacao.Recusado;
                     model.Erro = ex.Message;
+
+                    // the payment integrations cancel it themselves, and a partner error leaves nothing made to cancel
+                    if (realizada && !(ex is BancoBrasilException || ex is ClearSaleException || ex is PayZenException || ex is RecargaParceiroException))
+                        UnitOfWorkAPI.RecargaParceiroAPI.CancelarRecarga(model);
                 }
 
                 UnitOfWork.RecargaRepository.Update(model);

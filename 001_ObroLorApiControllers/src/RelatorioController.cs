@@ -76,7 +76,7 @@ namespace ObroLor.Api.Controllers
         {
             var caixa = UnitOfWork.PosCaixaRepository.Find(caixaId);
             
-            if (caixa.CaixaId == 0)
+            if (caixa.CaixaId == 0 || caixa.AgenteId != AgenteId)
                 return Ok(new Response(1, "Caixa não encontrado", null));
 
             if (caixa.DataFch.HasValue)

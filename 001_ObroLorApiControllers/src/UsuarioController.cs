@@ -121,6 +121,8 @@ namespace ObroLor.Api.Controllers
         public IHttpActionResult Exist(string cpf)
         {
             var model = UnitOfWork.UsuarioRepository.ExistCpf(cpf);
+            model.Token = model.Email = model.Celular = null;
+            model.DataNascimento = null;
 
             return Ok(GetData(model));
         }
@@ -172,6 +174,9 @@ namespace ObroLor.Api.Controllers
         {
             model.CPF = cpf;
 
+            if (string.IsNullOrEmpty(model.Token) || model.Token != UnitOfWork.UsuarioRepository.ExistCpf(cpf).Token)
+                return BadRequest("Código de recuperação inválido.");
+
             UnitOfWork.BeginTransaction();
 
             UnitOfWork.UsuarioRepository.UpdatePassword(model);
@@ -219,6 +224,7 @@ namespace ObroLor.Api.Controllers
                                             "Recarga Fácil - Recuperação de Senha",
                                             $"Para recuperar sua senha no aplicativo Recarga Fácil utilize o código {model.Token}.",
                                             model.Celular);
+            model.Token = null;
 
             return Ok(GetData(model));
         }

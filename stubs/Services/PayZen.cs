@@ -2,7 +2,7 @@
 // envelope (UTF-8 or UTF-16) with createPayment, createToken, findPayments or getPaymentDetails in its Body. The reply is
 // <soap:Envelope xmlns:soap="http://www.w3.org/2003/05/soap-envelope"><soap:Body><ns2:{op}Response xmlns:ns2="http://v5.ws.vads.lyra.com/">
 // with unqualified children, the exact literals PayZenAPI strips before deserialising.
-// A header without shopId -> responseCode 1. createPayment: amount <= 0 -> paymentError 6; card number failing the Luhn check ->
+// A header without shopId in the namespace http://v5.ws.vads.lyra.com/Header/ -> responseCode 1. createPayment: amount <= 0 -> paymentError 6; card number failing the Luhn check ->
 // paymentError 26; otherwise billing: REFUSED with paymentError 36 unless POST /_stub/payzen/paid was called before, each such call
 // letting the next createPayment be AUTHORISED with an authorisation number. Every createPayment is kept as kind "payzen".
 // createToken: a token computed from the card (Luhn failure -> responseCode 2). findPayments by orderId and getPaymentDetails
@@ -40,7 +40,8 @@ namespace ObroLor.Stubs
             XmlElement op = body?.ChildNodes.OfType<XmlElement>().FirstOrDefault();
             if (op == null) return Resp.Json(400, new { error = "no operation in the SOAP Body" });
 
-            if (string.IsNullOrEmpty(Text(doc.DocumentElement, "Header", "shopId")))
+            XmlElement shopId = Child(Child(doc.DocumentElement, "Header"), "shopId");
+            if (string.IsNullOrEmpty(shopId?.InnerText) || shopId.NamespaceURI != "http://v5.ws.vads.lyra.com/Header/")
                 return Reply(op.LocalName, Result(op.LocalName, Common(1, null)));
 
             switch (op.LocalName)

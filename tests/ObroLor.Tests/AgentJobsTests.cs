@@ -145,6 +145,11 @@ namespace ObroLor.Tests
                 var parcial = Enviar(api, HttpMethod.Get, $"api/relatorio/parcialcaixa?caixaId={caixaId}")["Data"];
                 Assert.Equal(50m, (decimal)parcial["ValDin"]);
                 Assert.Equal(50m, (decimal)parcial["ValTotal"]);
+                // another agent's cash register is not shown
+                var (outroAgente, outroCpf) = NovoAgente(api, pagBolCaixa: 1);
+                Entrar(api, outroCpf, outroCpf);
+                Assert.Equal("Caixa não encontrado", (string)Enviar(api, HttpMethod.Get, $"api/relatorio/parcialcaixa?caixaId={caixaId}")["Message"]);
+                Entrar(api, cpf, cpf);
 
                 Fechar(api, agente, DateTime.Now);
                 Assert.Equal("Caixa já fechado", (string)Enviar(api, HttpMethod.Get, $"api/relatorio/parcialcaixa?caixaId={caixaId}")["Message"]);
@@ -178,6 +183,7 @@ namespace ObroLor.Tests
 
                 Enviar(api, HttpMethod.Put, "api/posusuario/alterartokenativacao", new { CPFCNPJ = cpf });
                 Assert.Contains("ativação de sua conta no aplicativo Recarga Fácil utilize o código " + token(), (string)Sms(celular)["msg"]);
+                Assert.Equal("Usuário não encontrado", (string)Enviar(api, HttpMethod.Put, "api/posusuario/alterartokenativacao", new { CPFCNPJ = Novo(11, Validation.ValidarCPF) })["Message"]);
                 Enviar(api, HttpMethod.Put, "api/posusuario/alterartokenrecuperacao", new { CPFCNPJ = cpf });
                 Assert.Contains("recuperar sua senha no aplicativo Recarga Fácil utilize o código " + token(), (string)Sms(celular)["msg"]);
 
@@ -202,6 +208,7 @@ namespace ObroLor.Tests
                     new { Nome = "Loja", CPFCNPJ = doc, Email = "loja@example.com", Celular = "(11) 98888-0000", AgenteId = 1, Ativo = 0 })["Message"];
 
                 Assert.Equal("CPF informado é inválido.", inserir("12345678900"));
+                Assert.Equal("CPF informado é inválido.", inserir(null));
                 Assert.Equal("CNPJ informado é inválido.", inserir("11222333000100"));
                 Assert.Equal("Já existe um usuário cadastrado com o CPF informado.", inserir("86271383033"));
                 Assert.Null(inserir(Novo(14, Validation.ValidarCnpj)));

@@ -85,7 +85,7 @@ namespace ObroLor.Tests
         private static long NovoCartaoPagamento(HttpClient api)
         {
             return (long)Enviar(api, HttpMethod.Post, "api/formapagamento/post", new { BandeiraId = 1, TipoCartao = 1, Numero = "4111 1111 1111 1111", Validade = "2030-08-01",
-                                                                                          CodigoSeguranca = "123", Nome = "Teste App", Bandeira = new { Valor = "VISA", Validar = true } })["FormaPagamentoId"];
+                                                                                          CodigoSeguranca = "123", Nome = "Teste App" })["FormaPagamentoId"];
         }
 
         private static JToken Recarregar(HttpClient api, int boleto, long? formaPagamentoId, params decimal[] valores)
@@ -106,7 +106,7 @@ namespace ObroLor.Tests
                 Assert.Equal(0m, (decimal)Enviar(api, HttpMethod.Get, "api/usuario/exist?cpf=" + cpf)["UsuarioId"]);
                 Assert.NotEmpty(Enviar(api, HttpMethod.Get, "api/termouso/get"));
 
-                var usuario = new { CPF = cpf, Nome = "Teste Cadastro", Email = $"cad{cpf}@example.com", Celular = celular, Senha = "abc123", Termo = true };
+                var usuario = new { CPF = cpf, Nome = "Teste Cadastro", Email = $"cad{cpf}@dropdesign.com.br", Celular = celular, Senha = "abc123", Termo = true };
                 var criado = Enviar(api, HttpMethod.Post, "api/usuario/post", usuario);
                 Assert.Contains((string)criado["Token"], UltimoSms(celular));
                 Assert.Equal("Já existe uma conta cadastrada com o CPF informado.",
@@ -118,7 +118,9 @@ namespace ObroLor.Tests
                 Enviar(api, HttpMethod.Put, "api/usuario/updateactive?cpf=" + cpf, new { });
 
                 Assert.True(Entrar(api, cpf, "abc123"));
-                Assert.True((bool)Enviar(api, HttpMethod.Get, "api/usuario/exist?cpf=" + cpf)["Ativo"]);
+                var existe = Enviar(api, HttpMethod.Get, "api/usuario/exist?cpf=" + cpf);
+                Assert.True((bool)existe["Ativo"]);
+                Assert.All(new[] { "Token", "Email", "Celular", "DataNascimento" }, campo => Assert.Null((string)existe[campo]));
             }
         }
 
@@ -130,8 +132,11 @@ namespace ObroLor.Tests
                 var (cpf, celular) = NovoUsuario(api);
 
                 var recuperacao = Enviar(api, HttpMethod.Put, "api/usuario/updatetokenrecuperacao?cpf=" + cpf, new { });
-                Assert.Equal($"Para recuperar sua senha no aplicativo Recarga Fácil utilize o código {recuperacao["Token"]}.", UltimoSms(celular));
-                Enviar(api, HttpMethod.Put, "api/usuario/updatepassword?cpf=" + cpf, new { Senha = "nova456" });
+                Assert.Null((string)recuperacao["Token"]);
+                string codigo = UltimoSms(celular).Split(' ').Last().TrimEnd('.');
+                Assert.Equal($"Para recuperar sua senha no aplicativo Recarga Fácil utilize o código {codigo}.", UltimoSms(celular));
+                Assert.Equal("Código de recuperação inválido.", (string)Enviar(api, HttpMethod.Put, "api/usuario/updatepassword?cpf=" + cpf, new { Senha = "nova456" })["Message"]);
+                Enviar(api, HttpMethod.Put, "api/usuario/updatepassword?cpf=" + cpf, new { Senha = "nova456", Token = codigo });
 
                 Assert.False(Entrar(api, cpf, "abc123"));
                 Assert.True(Entrar(api, cpf, "nova456"));
@@ -145,10 +150,10 @@ namespace ObroLor.Tests
             {
                 var (cpf, celular) = NovoUsuario(api);
 
-                Enviar(api, HttpMethod.Put, "api/usuario/put", new { Nome = "Nome Alterado", Sexo = false, DataNascimento = "1990-01-02", Email = $"Alt{cpf}@Example.com", Celular = celular });
+                Enviar(api, HttpMethod.Put, "api/usuario/put", new { Nome = "Nome Alterado", Sexo = false, DataNascimento = "1990-01-02", Email = $"Alt{cpf}@SelectDrop.com.br", Celular = celular });
                 var usuario = Enviar(api, HttpMethod.Get, "api/usuario/get");
                 Assert.Equal("NOME ALTERADO", (string)usuario["Nome"]);
-                Assert.Equal($"alt{cpf}@example.com", (string)usuario["Email"]);
+                Assert.Equal($"alt{cpf}@selectdrop.com.br", (string)usuario["Email"]);
                 Assert.Equal(new DateTime(1990, 1, 2), (DateTime)usuario["DataNascimento"]);
 
                 var parametros = Enviar(api, HttpMethod.Get, "api/usuario/getparametros");
@@ -197,7 +202,8 @@ namespace ObroLor.Tests
                 Assert.Equal(1, (int)Enviar(api, HttpMethod.Get, "api/formapagamento/get/" + id)["TipoCartao"]);
 
                 Enviar(api, HttpMethod.Put, "api/formapagamento/put/" + id, new { BandeiraId = 2, TipoCartao = 2, Numero = "5555 5555 5555 4444", Validade = "2031-09-01",
-                                                                                 CodigoSeguranca = "321", Nome = "Teste App", Bandeira = new { Valor = "MASTERCARD", Validar = true } });
+                                                                                 CodigoSeguranca = "321", Nome = "Teste App", Bandeira = new { Valor = "MASTERCARD", Validar = false } });
+                Assert.Equal(32, ((string)Sql("SELECT TOKEN FROM RECAPP_FORMA_PAGAMENTO WHERE FORMA_PAGAMENTO_ID = @p0", id)).Length);
                 var cartao = Enviar(api, HttpMethod.Get, "api/formapagamento/get").Single();
                 Assert.Equal(id, (long)cartao["FormaPagamentoId"]);
                 Assert.Equal("*** 4444", (string)cartao["Numero"]);
@@ -205,6 +211,7 @@ namespace ObroLor.Tests
                 Assert.Equal("Mastercard", (string)cartao["Bandeira"]["Bandeira"]);
 
                 Assert.True(Entrar(api, "12345678909", "senha123"));
+                Assert.Equal(HttpStatusCode.NotFound, Pedir(api, HttpMethod.Put, "api/formapagamento/put/" + id, new { BandeiraId = 1, TipoCartao = 1, Numero = "4111 1111 1111 1111", Validade = "2030-08-01", CodigoSeguranca = "000", Nome = "Outro" }).StatusCode);
                 Assert.Equal(HttpStatusCode.NotFound, Pedir(api, HttpMethod.Delete, "api/formapagamento/delete/" + id).StatusCode);
             }
         }
@@ -228,6 +235,8 @@ namespace ObroLor.Tests
                 Assert.Equal((string)boleto["LinhaDigitavel"], (string)lista.Single()["RecargaBoletos"][0]["LinhaDigitavel"]);
                 var arquivo = Convert.FromBase64String((string)Enviar(api, HttpMethod.Get, "api/recarga/getboletobase64?recargaId=" + (long)recarga["RecargaId"]));
                 Assert.Equal(File.ReadAllBytes((string)boleto["CaminhoBoleto"]), arquivo);
+                NovoUsuario(api);
+                Assert.Equal(HttpStatusCode.NotFound, Pedir(api, HttpMethod.Get, "api/recarga/getboletobase64?recargaId=" + (long)recarga["RecargaId"]).StatusCode);
 
                 Assert.Equal("Atenção: A forma de pagamento transferência entre contas foi desabilitada temporariamente!",
                              (string)Enviar(api, HttpMethod.Post, "api/recarga/post", new { Boleto = 2, Total = 30m })["ExceptionMessage"]);
@@ -268,6 +277,26 @@ namespace ObroLor.Tests
         }
 
         [Fact]
+        public void Recharge_WithAnotherUsersCard_IsRefused_AndAFailureAfterThePartnerCancelsThere()
+        {
+            using (var api = Api())
+            {
+                NovoUsuario(api);
+                long alheio = NovoCartaoPagamento(api);
+                var (cpf, _) = NovoUsuario(api);
+
+                Assert.Equal("Forma de pagamento não encontrada.", (string)Recarregar(api, 0, alheio, 11m)["ExceptionMessage"]);
+                Assert.Empty(Enviar(api, HttpMethod.Get, "api/recarga/get"));
+
+                // without a mobile number the boleto can't be prepared, after the partner recharge was made
+                Enviar(api, HttpMethod.Put, "api/usuario/put", new { Nome = "Sem Celular", Email = $"sem{cpf}@example.com" });
+                var recarga = Recarregar(api, 1, null, 30m);
+                Assert.Equal("Recusado", (string)recarga["SituacaoDesc"]);
+                Assert.Equal(2, SituacaoNoParceiro(recarga["RecargaCartoesTransportes"][0]));
+            }
+        }
+
+        [Fact]
         public void Recharge_ClearSaleRejects_IsCancelledAtThePartner_WithoutPayment()
         {
             using (var api = Api(true))
@@ -302,7 +331,7 @@ namespace ObroLor.Tests
                 {
                     cliente.PostAsync(Stubs + "_stub/payzen/paid", new StringContent("")).Wait();
                     cliente.PostAsync(Stubs + "payzen/vads-ws/v5", new StringContent(
-                        "<soap:Envelope xmlns:soap=\"http://www.w3.org/2003/05/soap-envelope\"><soap:Header><shopId>12345678</shopId></soap:Header><soap:Body><createPayment>"
+                        "<soap:Envelope xmlns:soap=\"http://www.w3.org/2003/05/soap-envelope\"><soap:Header><shopId xmlns=\"http://v5.ws.vads.lyra.com/Header/\">12345678</shopId></soap:Header><soap:Body><createPayment>"
                         + "<paymentRequest><amount>2100</amount><currency>986</currency></paymentRequest><orderRequest><orderId>ObroLor - " + pago["RecargaId"] + "</orderId></orderRequest>"
                         + "<cardRequest><number>4111111111111111</number></cardRequest></createPayment></soap:Body></soap:Envelope>", Encoding.UTF8, "application/soap+xml")).Wait();
                 }

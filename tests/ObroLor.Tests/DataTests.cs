@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using ObroLor.Data;
 using ObroLor.Data.Models;
 using Xunit;
@@ -43,6 +44,31 @@ namespace ObroLor.Tests
             using (var unitOfWork = new UnitOfWork())
             {
                 Assert.Equal(0, unitOfWork.AtmTransacaoRepository.Find(transacaoId).AtmTransacao_Id);
+            }
+        }
+
+        [Fact]
+        public void AtmComissao_WritesItsDecimalsWithADot_UnderADotDecimalCulture()
+        {
+            var cultura = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("en-US");
+            try
+            {
+                decimal id;
+                using (var unitOfWork = new UnitOfWork())
+                {
+                    unitOfWork.BeginTransaction();
+                    id = unitOfWork.AtmComissaoRepository.GetNewSequence();
+                    unitOfWork.AtmComissaoRepository.Insert(new AtmComissaoModel { AtmComissao_Id = id, AtmCaixa_Id = 1, Atm_Id = 1, IdParceiro = 1, Valor = 12.34m });
+                    unitOfWork.AtmComissaoRepository.Insert(new AtmComissaoDetModel { AtmComissao_Id = id, TipoTransacao = 1, ValDin = 246.8m, PercDin = 5m, ValComissaoDin = 12.34m });
+                    unitOfWork.Commit();
+                }
+                Assert.Equal(12.34m, Convert.ToDecimal(Programa.Sql("SELECT VALOR FROM ATMCOMISSAO WHERE ATMCOMISSAO_ID = @p0", id)));
+                Assert.Equal(246.8m, Convert.ToDecimal(Programa.Sql("SELECT VALDIN FROM ATMCOMISSAO_DET WHERE ATMCOMISSAO_ID = @p0", id)));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = cultura;
             }
         }
     }

@@ -131,6 +131,8 @@ namespace ObroLor.Tests
                 Sql("INSERT INTO RECPOS_CAIXA (CAIXA_ID, AGENTE_ID, USUARIO_ID, POS_ID, DATAABERTURA, DATAFCH, FCHAUT) VALUES (@p0, 1, 1, @p0, NOW(), NULL, 0)", pos);
                 Assert.Equal(1000m, (decimal)Enviar(api, HttpMethod.Get, url)["Data"]["ValorMaximoBoleto"]);
 
+                using (var anonimo = Programa.Api())
+                    Assert.Equal(HttpStatusCode.Unauthorized, anonimo.GetAsync($"api/recargaatm/getposconfig?serial={serialPos}").Result.StatusCode);
                 var posConfig = Enviar(api, HttpMethod.Get, $"api/recargaatm/getposconfig?serial={serialPos}")["Data"];
                 Assert.Equal("A" + autonomo, (string)posConfig["Login"]);
                 Assert.Equal((string)Sql("SELECT TOKEN FROM RECPOS_USUARIO WHERE USUARIO_ID = @p0", autonomo), (string)posConfig["Token"]);
@@ -191,6 +193,9 @@ namespace ObroLor.Tests
                 Assert.Equal("2.4.1", (string)Sql("SELECT VERSAO_POS FROM ATMTRANSACAO WHERE ATMTRANSACAO_ID = @p0", id));
                 Assert.Equal("3,3", Parceiro(id, "CANAL"));
 
+                // without the debit/credit flag the payment is kept as debit
+                Assert.Equal(0, (int)Post(api, "api/recargaatm/setpostransacaotef", new { AtmTransacao_Id = id, Autorizacao = "P8", AutorizacaoDataHora = DateTime.Now, TransacaoId = "PD" + id, Instituicao = "REDE", ModPagamento = "DEBITO", NsuHost = "PH", NsuSiteF = "PS" })["Code"]);
+                Assert.Equal(1, Convert.ToInt32(Sql("SELECT COUNT(*) FROM ATMTRANSACAO_TEF WHERE ATMTRANSACAO_ID = @p0", id)));
                 Assert.Equal(0, (int)Post(api, "api/recargaatm/setpostransacaotef", new { AtmTransacao_Id = id, Autorizacao = "P9", AutorizacaoDataHora = DateTime.Now, TransacaoId = "PT" + id, Instituicao = "REDE", ModPagamento = "CREDITO", NsuHost = "PH", NsuSiteF = "PS", DebitoCredito = "C" })["Code"]);
                 Assert.Equal(20m, Convert.ToDecimal(Sql("SELECT VALCRED FROM ATMTRANSACAO WHERE ATMTRANSACAO_ID = @p0", id)));
 

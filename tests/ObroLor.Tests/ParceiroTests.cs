@@ -4,6 +4,7 @@ using ObroLor.Data.Models;
 using ObroLor.Integration.RecargaParceiro;
 using ObroLor.Integration.RecargaParceiro.Exceptions;
 using ObroLor.Parceiro;
+using ObroLor.Parceiro.Classes;
 using ObroLor.Utils;
 using Xunit;
 
@@ -55,6 +56,11 @@ namespace ObroLor.Tests
         {
             Assert.Equal(10, Servico.ValidarRecarga(Usuario, Senha(), NovoUuid(), Agora, "71.01.99999999-9", 1).codigo_Ret);
             Assert.Equal(10, Servico.ValidarRecarga2(Usuario, Senha(), NovoUuid(), Agora, 999m, 6).codigo_Ret);
+
+            // known to the database, unknown to the ticketing API (its number has 12 digits)
+            Programa.Sql("INSERT IGNORE INTO RECCARTAO (CODCARTAO, CODINTCARTAO, TIPO, SITUACAO, USR_ID, USR_NAME, CPF, VALRECMAX) VALUES ('71.01.0000999-1', 1000999, 0, 1, 5009, 'SEM PRODATA', '52998224725', 150.00)");
+            Assert.Equal(10, Servico.ValidarRecarga(Usuario, Senha(), NovoUuid(), Agora, "71.01.0000999-1", 1).codigo_Ret);
+            Assert.Equal(10, Servico.ValidarRecarga2(Usuario, Senha(), NovoUuid(), Agora, 1000999m, 6).codigo_Ret);
         }
 
         [Fact]
@@ -86,6 +92,17 @@ namespace ObroLor.Tests
             Assert.Equal(0, Servico.ConfirmarRecarga(Usuario, Senha(), uuid, Agora, 0, 1).codigo_Ret);
             Assert.Equal(16, Servico.ConfirmarRecarga(Usuario, Senha(), uuid, Agora, 1, 0).codigo_Ret);
             Assert.Equal(15, Servico.ConfirmarRecarga(Usuario, Senha(), NovoUuid(), Agora, 1, 0).codigo_Ret);
+        }
+
+        [Fact]
+        public void LiberarRecargaProdata_RaisesAnOrderThatProdataDidNotConfirm()
+        {
+            string uuid = Realizar();
+            Assert.Equal(0, Servico.ConfirmarRecarga(Usuario, Senha(), uuid, Agora, 1, 0).codigo_Ret);
+            // left pending since yesterday here, though Prodata has it confirmed already
+            Programa.Sql("UPDATE RECPARCEIRO_RECARGA SET SITUACAO = 0, DATAHORA = DATAHORA - INTERVAL 2 DAY WHERE UUID = @p0", uuid);
+
+            Assert.Contains("Erro Prodata", Assert.Throws<Exception>(() => new Confirmacao().liberarRecargaProdata()).Message);
         }
 
         [Fact]

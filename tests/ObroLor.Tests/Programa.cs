@@ -18,7 +18,21 @@ namespace ObroLor.Tests
         {
             var config = new HttpConfiguration { IncludeErrorDetailPolicy = IncludeErrorDetailPolicy.Always };
             WebApiConfig.Register(config);
-            return new HttpClient(new HttpServer(config)) { BaseAddress = new Uri("http://localhost/") };
+            return new HttpClient(new Liberar(new HttpServer(config))) { BaseAddress = new Uri("http://localhost/") };
+        }
+
+        // As the web host does at the end of a request: the body is written, then the controller and its connection are disposed.
+        private class Liberar : DelegatingHandler
+        {
+            public Liberar(HttpMessageHandler servidor) : base(servidor) { }
+
+            protected override async System.Threading.Tasks.Task<HttpResponseMessage> SendAsync(HttpRequestMessage pedido, System.Threading.CancellationToken cancelamento)
+            {
+                var resposta = await base.SendAsync(pedido, cancelamento);
+                if (resposta.Content != null) await resposta.Content.LoadIntoBufferAsync();
+                pedido.DisposeRequestResources();
+                return resposta;
+            }
         }
 
         public static JToken Enviar(HttpClient api, HttpMethod metodo, string url, object corpo = null)

@@ -80,10 +80,9 @@ namespace ObroLor.Data.Connections
             ///START VALIDATION
             if (_Transaction == null)
                 throw new Exception("Transaction not found");
-            // The keyword check is a substring match, so a value containing a word like "UPDATE"
-            // also rejects the insert.
-            String auxiliar = query.ToUpper();
-            if (auxiliar.Contains("DROP") || auxiliar.Contains("CREATE") || auxiliar.Contains("DELETE") || auxiliar.Contains("UPDATE") || auxiliar.Contains("SELECT"))
+            // Only the statement's own keyword is checked, so a column or value that holds such a word passes.
+            String auxiliar = query.ToUpper().Trim();
+            if (auxiliar.StartsWith("DROP") || auxiliar.StartsWith("CREATE") || auxiliar.StartsWith("DELETE") || auxiliar.StartsWith("UPDATE") || auxiliar.StartsWith("SELECT"))
                 throw new Exception("Query inválida. O Método ExecuteInsert permite somente inserts.");
             ///END VALIDATION
             try
@@ -106,8 +105,8 @@ namespace ObroLor.Data.Connections
             ///START VALIDATION
             if (_Transaction == null)
                 throw new Exception("Transaction not found");
-            String auxiliar = query.ToUpper();
-            if (auxiliar.Contains("DROP") || auxiliar.Contains("CREATE") || auxiliar.Contains("INSERT") || auxiliar.Contains("UPDATE") || auxiliar.Contains("SELECT"))
+            String auxiliar = query.ToUpper().Trim();
+            if (auxiliar.StartsWith("DROP") || auxiliar.StartsWith("CREATE") || auxiliar.StartsWith("INSERT") || auxiliar.StartsWith("UPDATE") || auxiliar.StartsWith("SELECT"))
                 throw new Exception("Query inválida. O Método ExecuteDelete permite somente deletes.");
             ///END VALIDATION
             try
@@ -128,8 +127,8 @@ namespace ObroLor.Data.Connections
             ///START VALIDATION
             if (_Transaction == null)
                 throw new Exception("Transaction not found");
-            String auxiliar = query.ToUpper();
-            if (auxiliar.Contains("DROP") || auxiliar.Contains("CREATE") || auxiliar.Contains("INSERT") || auxiliar.Contains("DELETE") || auxiliar.Contains("SELECT"))
+            String auxiliar = query.ToUpper().Trim();
+            if (auxiliar.StartsWith("DROP") || auxiliar.StartsWith("CREATE") || auxiliar.StartsWith("INSERT") || auxiliar.StartsWith("DELETE") || auxiliar.StartsWith("SELECT"))
                 throw new Exception("Query inválida. O Método ExecuteUpdate permite somente updates.");
             ///END VALIDATION
             try
@@ -150,8 +149,8 @@ namespace ObroLor.Data.Connections
             ///START VALIDATION
             if (_Transaction == null)
                 BeginTransaction();
-            String auxiliar = query.ToUpper();
-            if (auxiliar.Contains("DROP") || auxiliar.Contains("CREATE") || auxiliar.Contains("INSERT") || auxiliar.Contains("UPDATE") || auxiliar.Contains("DELETE"))
+            String auxiliar = query.ToUpper().Trim();
+            if (auxiliar.StartsWith("DROP") || auxiliar.StartsWith("CREATE") || auxiliar.StartsWith("INSERT") || auxiliar.StartsWith("UPDATE") || auxiliar.StartsWith("DELETE"))
                 throw new Exception("Query inválida. O Método ExecuteDataReader permite somente selects.");
             ///END VALIDATION
             try

@@ -2,6 +2,7 @@ using ObroLor.Data.Contracts;
 using ObroLor.Data.Models;
 using ObroLor.Utils.Contracts;
 using System.Data;
+using System.Globalization;
 using System.Text;
 
 namespace ObroLor.Data.Repository
@@ -66,10 +67,7 @@ namespace ObroLor.Data.Repository
             strSql.AppendFormat("{0}, ", (int)model.AtmCaixa_Id);
             strSql.AppendFormat("{0}, ", model.Atm_Id);
             strSql.AppendFormat("{0}, ", model.IdParceiro);
-            // Strips thousands separators, then turns the decimal comma into a dot, so a
-            // comma-decimal culture gives 1.234,56 → 1234.56; under a dot-decimal culture, 1234.56
-            // would become 123456.
-            strSql.AppendFormat("{0}, ", model.Valor.ToString().Replace(".", "").Replace(",", "."));
+            strSql.AppendFormat("{0}, ", model.Valor.ToString(CultureInfo.InvariantCulture));
             // A missing withdrawal id is written as SQL NULL rather than zero.
             strSql.AppendFormat("{0}) ", model.AtmSangria_Id.HasValue ? model.AtmSangria_Id.Value.ToString() : "NULL");
             this.Connection.ExecuteInsert(strSql.ToString());
@@ -77,7 +75,7 @@ namespace ObroLor.Data.Repository
 
         /// <summary>
         /// Each detail row carries amount, percentage and commission for cash, debit and credit;
-        /// all decimals use the same comma-to-dot conversion as the header insert.
+        /// all decimals are written with a dot, whatever the culture, as in the header insert.
         /// </summary>
         public void Insert(AtmComissaoDetModel model)
         {
@@ -85,15 +83,15 @@ namespace ObroLor.Data.Repository
             strSql.Append("INSERT INTO ATMCOMISSAO_DET (ATMCOMISSAO_ID, TIPOTRANSACAO, VALDIN, PERCDIN, VALCOMISSAODIN, VALDEB, PERCDEB, VALCOMISSAODEB, VALCRED, PERCCRED, VALCOMISSAOCRED) VALUES (");
             strSql.AppendFormat("{0}, ", (int)model.AtmComissao_Id);
             strSql.AppendFormat("{0}, ", model.TipoTransacao);
-            strSql.AppendFormat("{0}, ", model.ValDin.ToString().Replace(".", "").Replace(",", "."));
-            strSql.AppendFormat("{0}, ", model.PercDin.ToString().Replace(".", "").Replace(",", "."));
-            strSql.AppendFormat("{0}, ", model.ValComissaoDin.ToString().Replace(".", "").Replace(",", "."));
-            strSql.AppendFormat("{0}, ", model.ValDeb.ToString().Replace(".", "").Replace(",", "."));
-            strSql.AppendFormat("{0}, ", model.PercDeb.ToString().Replace(".", "").Replace(",", "."));
-            strSql.AppendFormat("{0}, ", model.ValComissaoDeb.ToString().Replace(".", "").Replace(",", "."));
-            strSql.AppendFormat("{0}, ", model.ValCred.ToString().Replace(".", "").Replace(",", "."));
-            strSql.AppendFormat("{0}, ", model.PercCred.ToString().Replace(".", "").Replace(",", "."));
-            strSql.AppendFormat("{0}) ", model.ValComissaoCred.ToString().Replace(".", "").Replace(",", "."));
+            strSql.AppendFormat("{0}, ", model.ValDin.ToString(CultureInfo.InvariantCulture));
+            strSql.AppendFormat("{0}, ", model.PercDin.ToString(CultureInfo.InvariantCulture));
+            strSql.AppendFormat("{0}, ", model.ValComissaoDin.ToString(CultureInfo.InvariantCulture));
+            strSql.AppendFormat("{0}, ", model.ValDeb.ToString(CultureInfo.InvariantCulture));
+            strSql.AppendFormat("{0}, ", model.PercDeb.ToString(CultureInfo.InvariantCulture));
+            strSql.AppendFormat("{0}, ", model.ValComissaoDeb.ToString(CultureInfo.InvariantCulture));
+            strSql.AppendFormat("{0}, ", model.ValCred.ToString(CultureInfo.InvariantCulture));
+            strSql.AppendFormat("{0}, ", model.PercCred.ToString(CultureInfo.InvariantCulture));
+            strSql.AppendFormat("{0}) ", model.ValComissaoCred.ToString(CultureInfo.InvariantCulture));
             this.Connection.ExecuteInsert(strSql.ToString());
         }
     }

@@ -6,6 +6,7 @@ using ObroLor.Utils.Contracts;
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
 using System.Text;
 
 namespace ObroLor.Data.Repository
@@ -72,7 +73,7 @@ namespace ObroLor.Data.Repository
             strSql.Append("INSERT INTO ATMTRANSACAO_CT (ATMTRANSACAO_ID, CT_NUMERO, VALOR) VALUES (");
             strSql.AppendFormat("{0}, ", model.AtmTransacao_Id);
             strSql.AppendFormat("{0}, ", QuoteInject.ToQuote(model.CT_Numero));
-            strSql.AppendFormat("{0}) ", model.Valor.ToString().Replace(".", "").Replace(",", "."));
+            strSql.AppendFormat("{0}) ", model.Valor.ToString(CultureInfo.InvariantCulture));
 
             Connection.ExecuteInsert(strSql.ToString());
         }

@@ -5,6 +5,7 @@ using ObroLor.Utils.Contracts;
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
 using System.Text;
 
 namespace ObroLor.Data.Repository
@@ -69,8 +70,8 @@ namespace ObroLor.Data.Repository
             stringBuilder.AppendFormat("{0}, ", QuoteInject.ToQuote(model.CEL_Numero));
             // The carrier is written unquoted, so it must be a numeric value.
             stringBuilder.AppendFormat("{0}, ", model.CEL_Operadora);
-            // Same separator swap as elsewhere: 25,00 under a comma-decimal culture becomes 25.00.
-            stringBuilder.AppendFormat("{0}) ", model.Valor.ToString().Replace(".", "").Replace(",", "."));
+            // Written with a dot whatever the culture: 25.00.
+            stringBuilder.AppendFormat("{0}) ", model.Valor.ToString(CultureInfo.InvariantCulture));
             this.Connection.ExecuteInsert(stringBuilder.ToString());
         }
     }

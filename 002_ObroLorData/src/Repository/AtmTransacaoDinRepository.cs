@@ -5,6 +5,7 @@ using ObroLor.Utils;
 using ObroLor.Utils.Contracts;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
 using System.Text;
 
 namespace ObroLor.Data.Repository
@@ -51,7 +52,7 @@ namespace ObroLor.Data.Repository
 
             strSql.Append("INSERT INTO ATMTRANSACAO_DIN (ATMTRANSACAO_ID, VALCEDULA, QTDCEDULA) VALUES (");
             strSql.AppendFormat("{0}, ", (int)model.AtmTransacao_Id);
-            strSql.AppendFormat("{0}, ", model.ValCedula.ToString().Replace(".", "").Replace(",", "."));
+            strSql.AppendFormat("{0}, ", model.ValCedula.ToString(CultureInfo.InvariantCulture));
             strSql.AppendFormat("{0}) ", model.QtdCedula);
 
             Connection.ExecuteInsert(strSql.ToString());

@@ -71,7 +71,7 @@ namespace ObroLor.Data.Repository
         /// <returns></returns>
         public decimal GetNewSequence()
         {
-            return Connection.NextSequence("RECAPP_USUARIO_ID");
+            return Connection.NextSequence("RECAPP_FORMA_PAGAMENTO_ID");
         }
 
         /// <summary>

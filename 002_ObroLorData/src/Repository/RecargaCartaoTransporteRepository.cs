@@ -2,6 +2,7 @@ using ObroLor.Data.Contracts;
 using ObroLor.Data.Models;
 using ObroLor.Utils.Contracts;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
 using ObroLor.Utils;
 
@@ -85,7 +86,7 @@ namespace ObroLor.Data.Repository
             strQuery.AppendFormat("{0}, ", model.RecargaId);
             strQuery.AppendFormat("{0}, ", model.CartaoTransporte.ToQuote());
             strQuery.AppendFormat("{0}, ", model.CartaoTransporteId.ToQuote());
-            strQuery.AppendFormat("{0}) ", model.Valor.ToString().Replace(".", "").Replace(",", "."));
+            strQuery.AppendFormat("{0}) ", model.Valor.ToString(CultureInfo.InvariantCulture));
             Connection.ExecuteInsert(strQuery.ToString());
         }
     }

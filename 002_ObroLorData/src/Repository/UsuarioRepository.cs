@@ -2,6 +2,7 @@ namespace ObroLor.Data.Repository
 {
     using System;
     using System.Collections.Generic;
+    using System.Configuration;
     using System.Data;
     using System.Security.Cryptography;
     using System.Text;
@@ -153,8 +154,9 @@ namespace ObroLor.Data.Repository
 
         private void GenerateNewToken(UsuarioModel model)
         {
-            if (model.Celular == "(00) 90000-0000")
-                model.Token = "000000";
+            string celularTeste = ConfigurationManager.AppSettings["celularTeste"];
+            if (!string.IsNullOrEmpty(celularTeste) && model.Celular == celularTeste)
+                model.Token = ConfigurationManager.AppSettings["tokenTeste"];
             else
             {
                 using (var random = RandomNumberGenerator.Create())

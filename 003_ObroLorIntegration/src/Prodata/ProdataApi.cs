@@ -179,13 +179,10 @@ namespace ObroLor.Integration.Prodata
 
         #region Transaction
 
-        /// <summary>
-        /// Posts to the same route as GetToken, and the reply is read as a transaction status.
-        /// </summary>
         public async Task<ProdataResponse<ResponseTransactionStatus>> GetTransactionStatus(
             ProdataHeader<RequestTransactionStatus> transactionStatus)
         {
-            var response = await _httpClient.PostAsync("Auth/GetToken", SerializarObjeto(transactionStatus));
+            var response = await _httpClient.PostAsync("Transaction/GetTransactionStatus", SerializarObjeto(transactionStatus));
             try
             {
                 response.EnsureSuccessStatusCode();

@@ -10,7 +10,7 @@ namespace ObroLor.Integration.TeleIn
         private String ConsultaOperadoraURL => ConfigurationManager.AppSettings["telein_url"].ToString();
 
         /// <summary>
-        /// Looks up a phone number's carrier. It returns null when the reply has no Numero, and any
+        /// Looks up a phone number's carrier. It returns null when the reply is empty or has no Numero, and any
         /// network or JSON error propagates to the caller.
         /// </summary>
         public Models.Telefone GetOperadora(String fone)
@@ -25,9 +25,7 @@ namespace ObroLor.Integration.TeleIn
                 result = JsonConvert.DeserializeObject<Models.Telefone>(json);
             }
 
-            // A null deserialization result, such as from an empty or "null" body, throws here
-            // before the null check.
-            if (result.Numero == null)
+            if (result?.Numero == null)
                 return null;
             else
                 return result;

@@ -65,7 +65,7 @@ namespace ObroLor.Parceiro.Classes
                     {
                         // Rethrows as a plain Exception with only the message, dropping the
                         // exception type and stack trace; callers see only the text.
-                        throw new Exception(ex.Message);
+                        throw new Exception(ex.Message, ex);
                     }
                 }
             }

@@ -17,6 +17,9 @@ namespace ObroLor.Parceiro.Classes
     /// </summary>
     public class Confirmacao
     {
+        // One Prodata client for the process, so calls do not each leave a connection open.
+        private static ProdataApi _prodata;
+
         /// <summary>
         /// acao is compared against DomAcao.CONFIRMAR (1). Any other value, not only CANCELAR (0),
         /// takes the cancel path in confirmarRecargaNaProdata.
@@ -89,7 +92,7 @@ namespace ObroLor.Parceiro.Classes
                 int apiProdataTarget = Convert.ToInt32(ConfigurationManager.AppSettings["apiProdataTarget"]);
 
                 // Cria uma instância de acesso a API do Prodata.
-                ProdataApi obroLorApi = new ProdataApi(new HttpClient { BaseAddress = new Uri(apiProdataUrl) });
+                ProdataApi obroLorApi = _prodata ?? (_prodata = new ProdataApi(new HttpClient { BaseAddress = new Uri(apiProdataUrl) }));
 
                 // Informa uso do protocolo TLS1.2 na conexão HTTPS do Prodata.
                 System.Net.ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
@@ -203,12 +206,13 @@ namespace ObroLor.Parceiro.Classes
 
                         int hmNsu = Convert.ToInt32(cmd.Parameters["vHMNSU"].Value);
 
-                        // The result of confirmarRecargaNaProdata is discarded. A Prodata error
-                        // code such as UUid_inexistente does not change what this method returns;
-                        // only an exception does.
+                        // A Prodata error code such as UUid_inexistente is raised as an exception, so the
+                        // order is not reported as released.
                         if (hmNsu > 0)
                         {
-                            confirmarRecargaNaProdata(hmNsu, DomAcao.CONFIRMAR.GetHashCode());
+                            DomCodigoRetorno codigo = confirmarRecargaNaProdata(hmNsu, DomAcao.CONFIRMAR.GetHashCode());
+                            if (codigo != DomCodigoRetorno.Sucesso)
+                                throw new Exception("Erro Prodata: " + codigo + " na liberação do HMNSU " + hmNsu);
                         }
 
                         return hmNsu;

@@ -71,7 +71,7 @@ namespace ObroLor.Parceiro.Classes
                     }
                     catch (Exception ex)
                     {
-                        throw new Exception(ex.Message);
+                        throw new Exception(ex.Message, ex);
                     }
                 }
             }
@@ -142,7 +142,7 @@ namespace ObroLor.Parceiro.Classes
                     }
                     catch (Exception ex)
                     {
-                        throw new Exception(ex.Message);
+                        throw new Exception(ex.Message, ex);
                     }
                 }
             }
@@ -208,7 +208,7 @@ namespace ObroLor.Parceiro.Classes
                     }
                     catch (Exception ex)
                     {
-                        throw new Exception(ex.Message);
+                        throw new Exception(ex.Message, ex);
                     }
                 }
             }
@@ -295,7 +295,7 @@ namespace ObroLor.Parceiro.Classes
                     }
                     catch (Exception ex)
                     {
-                        throw new Exception(ex.Message);
+                        throw new Exception(ex.Message, ex);
                     }
                 }
             }
@@ -343,7 +343,7 @@ namespace ObroLor.Parceiro.Classes
                     }
                     catch (Exception ex)
                     {
-                        throw new Exception(ex.Message);
+                        throw new Exception(ex.Message, ex);
                     }
                 }
             }
@@ -391,7 +391,7 @@ namespace ObroLor.Parceiro.Classes
                     }
                     catch (Exception ex)
                     {
-                        throw new Exception(ex.Message);
+                        throw new Exception(ex.Message, ex);
                     }
                 }
             }
@@ -438,7 +438,7 @@ namespace ObroLor.Parceiro.Classes
                     }
                     catch (Exception ex)
                     {
-                        throw new Exception(ex.Message);
+                        throw new Exception(ex.Message, ex);
                     }
                 }
             }
@@ -486,7 +486,7 @@ namespace ObroLor.Parceiro.Classes
                     }
                     catch (Exception ex)
                     {
-                        throw new Exception(ex.Message);
+                        throw new Exception(ex.Message, ex);
                     }
                 }
             }

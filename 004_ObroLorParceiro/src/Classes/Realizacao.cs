@@ -17,6 +17,9 @@ namespace ObroLor.Parceiro.Classes
     /// </summary>
     public class Realizacao
     {
+        // One Prodata client for the process, so calls do not each leave a connection open.
+        private static ProdataApi _prodata;
+
         /// <summary>
         /// Realiza a recarga do cartão de recarga.
         /// </summary>
@@ -55,7 +58,7 @@ namespace ObroLor.Parceiro.Classes
             ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
 
             //Inicializa a API Prodata
-            ProdataApi SDK = new ProdataApi(new HttpClient { BaseAddress = new Uri(baseAddress) });
+            ProdataApi SDK = _prodata ?? (_prodata = new ProdataApi(new HttpClient { BaseAddress = new Uri(baseAddress) }));
 
             passo = 2;
 

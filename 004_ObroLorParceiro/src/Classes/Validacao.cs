@@ -17,6 +17,9 @@ namespace ObroLor.Parceiro.Classes
     /// </summary>
     public class Validacao
     {
+        // One Prodata client for the process, so calls do not each leave a connection open.
+        private static ProdataApi _prodata;
+
         /// <summary>
         /// Realiza as validações necessárias no Cartao de Recarga para uma recarga realizada por um parceiro.
         /// </summary>
@@ -118,7 +121,7 @@ namespace ObroLor.Parceiro.Classes
                 ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
 
                 //Inicializa a API Prodata
-                ProdataApi SDK = new ProdataApi(new HttpClient { BaseAddress = new Uri(baseAddress) });
+                ProdataApi SDK = _prodata ?? (_prodata = new ProdataApi(new HttpClient { BaseAddress = new Uri(baseAddress) }));
 
                 //Solicita um novo Token ao efetuar a requisição
                 RequestToken reqToken = new RequestToken(consumer, password);
@@ -252,8 +255,11 @@ namespace ObroLor.Parceiro.Classes
                             numExtCartao = Convert.ToString(command.Parameters["vCODEXTCARTAO"].Value);
                         }
 
-                        // Any code returned by the procedure is passed through unchanged, whether
-                        // it means success or failure.
+                        // A failure code of the procedure is passed through unchanged; on success the card's
+                        // state is checked at the ticketing API by its external number, as in the overload above.
+                        if (result == DomCodigoRetorno.Sucesso)
+                            result = validarRecarga(idParceiro, idUsuario, uuId, numExtCartao, dataHora, canal, ref usrId, ref usrName, ref valRecMin, ref valRecMax, ref tipoCartao);
+
                         return result;
                     }
                     catch (Exception ex)

@@ -127,7 +127,7 @@ namespace ObroLor.Data.WebServices
                     // Only the header's own children get the "soapHeader" prefix. This is why the
                     // header is rewritten apart from the body: any body element that happened to
                     // be named shopId, mode and so on keeps its plain name.
-                    header = header.Replace("<Header>", "<soap:Header xmlns:soapHeader=\"http://v5.ws.vads.lyra.com/Header\">");
+                    header = header.Replace("<Header>", "<soap:Header xmlns:soapHeader=\"http://v5.ws.vads.lyra.com/Header/\">");
                     header = header.Replace("</Header>", "</soap:Header>");
                     header = header.Replace("<shopId>", "<soapHeader:shopId>");
                     header = header.Replace("</shopId>", "</soapHeader:shopId>");
