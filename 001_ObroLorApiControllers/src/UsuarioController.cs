@@ -151,6 +151,7 @@ namespace ObroLor.Api.Controllers
                                             "Recarga Fácil - Ativação de conta",
                                             $"Para ativação de sua conta no aplicativo Recarga Fácil utilize o código {model.Token}.",
                                             model.Celular);
+            model.Token = null;
 
             return Ok(GetData(model));
         }
@@ -203,6 +204,8 @@ namespace ObroLor.Api.Controllers
                                             "Recarga Fácil - Reenvio",
                                             $"Para ativação de sua conta no aplicativo Recarga Fácil utilize o código {model.Token}.",
                                             model.Celular);
+            model.Token = model.Email = model.Celular = null;
+            model.DataNascimento = null;
 
             return Ok(GetData(model));
         }
@@ -224,7 +227,8 @@ namespace ObroLor.Api.Controllers
                                             "Recarga Fácil - Recuperação de Senha",
                                             $"Para recuperar sua senha no aplicativo Recarga Fácil utilize o código {model.Token}.",
                                             model.Celular);
-            model.Token = null;
+            model.Token = model.Email = model.Celular = null;
+            model.DataNascimento = null;
 
             return Ok(GetData(model));
         }
@@ -233,6 +237,9 @@ namespace ObroLor.Api.Controllers
         public IHttpActionResult UpdateActive(string cpf, ObroLor.Data.Models.UsuarioModel model)
         {
             model.CPF = cpf;
+
+            if (string.IsNullOrEmpty(model.Token) || model.Token != UnitOfWork.UsuarioRepository.ExistCpf(cpf).Token)
+                return BadRequest("Código de ativação inválido.");
 
             UnitOfWork.BeginTransaction();
 

@@ -62,6 +62,12 @@ namespace ObroLor.Tests
             return (string)Guardados("sms").Last(s => (string)s["to"] == numero)["msg"];
         }
 
+        // the code that the last SMS to this mobile carries
+        private static string Codigo(string celular)
+        {
+            return UltimoSms(celular).Split(' ').Last().TrimEnd('.');
+        }
+
         private static string NovoCpf()
         {
             var d = Enumerable.Range(0, 9).Select(_ => Sorteio.Next(10)).ToList();
@@ -76,7 +82,7 @@ namespace ObroLor.Tests
             string cpf = NovoCpf(), celular = $"(65) 9{Sorteio.Next(1000, 9999)}-{Sorteio.Next(1000, 9999)}";
             Enviar(api, HttpMethod.Post, "api/usuario/post", new { CPF = cpf, Nome = "Teste App Sete", Sexo = true, DataNascimento = "1985-02-03",
                                                                    Email = $"app{cpf}@example.com", Celular = celular, Senha = "abc123", Termo = true });
-            Enviar(api, HttpMethod.Put, "api/usuario/updateactive?cpf=" + cpf, new { });
+            Enviar(api, HttpMethod.Put, "api/usuario/updateactive?cpf=" + cpf, new { Token = Codigo(celular) });
             Assert.True(Entrar(api, cpf, "abc123"));
             return (cpf, celular);
         }
@@ -108,14 +114,17 @@ namespace ObroLor.Tests
 
                 var usuario = new { CPF = cpf, Nome = "Teste Cadastro", Email = $"cad{cpf}@dropdesign.com.br", Celular = celular, Senha = "abc123", Termo = true };
                 var criado = Enviar(api, HttpMethod.Post, "api/usuario/post", usuario);
-                Assert.Contains((string)criado["Token"], UltimoSms(celular));
+                Assert.Null((string)criado["Token"]);
+                Assert.Equal($"Para ativação de sua conta no aplicativo Recarga Fácil utilize o código {Codigo(celular)}.", UltimoSms(celular));
                 Assert.Equal("Já existe uma conta cadastrada com o CPF informado.",
                              (string)Enviar(api, HttpMethod.Post, "api/usuario/post", usuario)["Message"]);
                 Assert.False(Entrar(api, cpf, "abc123"));
 
+                string primeiro = Codigo(celular);
                 var reenvio = Enviar(api, HttpMethod.Put, "api/usuario/updatetokenativacao?cpf=" + cpf, new { });
-                Assert.Contains((string)reenvio["Token"], UltimoSms(celular));
-                Enviar(api, HttpMethod.Put, "api/usuario/updateactive?cpf=" + cpf, new { });
+                Assert.All(new[] { "Token", "Email", "Celular" }, campo => Assert.Null((string)reenvio[campo]));
+                Assert.Equal("Código de ativação inválido.", (string)Enviar(api, HttpMethod.Put, "api/usuario/updateactive?cpf=" + cpf, new { Token = primeiro == Codigo(celular) ? "0" : primeiro })["Message"]);
+                Enviar(api, HttpMethod.Put, "api/usuario/updateactive?cpf=" + cpf, new { Token = Codigo(celular) });
 
                 Assert.True(Entrar(api, cpf, "abc123"));
                 var existe = Enviar(api, HttpMethod.Get, "api/usuario/exist?cpf=" + cpf);
@@ -133,7 +142,7 @@ namespace ObroLor.Tests
 
                 var recuperacao = Enviar(api, HttpMethod.Put, "api/usuario/updatetokenrecuperacao?cpf=" + cpf, new { });
                 Assert.Null((string)recuperacao["Token"]);
-                string codigo = UltimoSms(celular).Split(' ').Last().TrimEnd('.');
+                string codigo = Codigo(celular);
                 Assert.Equal($"Para recuperar sua senha no aplicativo Recarga Fácil utilize o código {codigo}.", UltimoSms(celular));
                 Assert.Equal("Código de recuperação inválido.", (string)Enviar(api, HttpMethod.Put, "api/usuario/updatepassword?cpf=" + cpf, new { Senha = "nova456" })["Message"]);
                 Enviar(api, HttpMethod.Put, "api/usuario/updatepassword?cpf=" + cpf, new { Senha = "nova456", Token = codigo });
