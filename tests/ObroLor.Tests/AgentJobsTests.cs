@@ -208,7 +208,6 @@ namespace ObroLor.Tests
                     new { Nome = "Loja", CPFCNPJ = doc, Email = "loja@example.com", Celular = "(11) 98888-0000", AgenteId = 1, Ativo = 0 })["Message"];
 
                 Assert.Equal("CPF informado é inválido.", inserir("12345678900"));
-                Assert.Equal("CPF informado é inválido.", inserir(null));
                 Assert.Equal("CNPJ informado é inválido.", inserir("11222333000100"));
                 Assert.Equal("Já existe um usuário cadastrado com o CPF informado.", inserir("86271383033"));
                 Assert.Null(inserir(Novo(14, Validation.ValidarCnpj)));

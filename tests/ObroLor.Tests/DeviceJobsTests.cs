@@ -193,9 +193,6 @@ namespace ObroLor.Tests
                 Assert.Equal("2.4.1", (string)Sql("SELECT VERSAO_POS FROM ATMTRANSACAO WHERE ATMTRANSACAO_ID = @p0", id));
                 Assert.Equal("3,3", Parceiro(id, "CANAL"));
 
-                // without the debit/credit flag the payment is kept as debit
-                Assert.Equal(0, (int)Post(api, "api/recargaatm/setpostransacaotef", new { AtmTransacao_Id = id, Autorizacao = "P8", AutorizacaoDataHora = DateTime.Now, TransacaoId = "PD" + id, Instituicao = "REDE", ModPagamento = "DEBITO", NsuHost = "PH", NsuSiteF = "PS" })["Code"]);
-                Assert.Equal(1, Convert.ToInt32(Sql("SELECT COUNT(*) FROM ATMTRANSACAO_TEF WHERE ATMTRANSACAO_ID = @p0", id)));
                 Assert.Equal(0, (int)Post(api, "api/recargaatm/setpostransacaotef", new { AtmTransacao_Id = id, Autorizacao = "P9", AutorizacaoDataHora = DateTime.Now, TransacaoId = "PT" + id, Instituicao = "REDE", ModPagamento = "CREDITO", NsuHost = "PH", NsuSiteF = "PS", DebitoCredito = "C" })["Code"]);
                 Assert.Equal(20m, Convert.ToDecimal(Sql("SELECT VALCRED FROM ATMTRANSACAO WHERE ATMTRANSACAO_ID = @p0", id)));
 

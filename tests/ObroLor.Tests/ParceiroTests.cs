@@ -142,6 +142,8 @@ namespace ObroLor.Tests
             api.RealizarRecarga(Usuario, "obrolor123", cartoes, 1);
             api.ConfirmarRecarga(Usuario, "obrolor123", cartoes);
             Assert.Equal(16, Assert.Throws<RecargaParceiroException>(() => api.ConfirmarRecarga(Usuario, "obrolor123", cartoes)).Code);
+            // another partner's login signs its own calls: its password is accepted, and its partner is inactive
+            Assert.Equal(6, Assert.Throws<RecargaParceiroException>(() => api.RealizarRecarga("parceiroinativo", "inativo123", cartoes, 1)).Code);
         }
 
         [Fact]

@@ -109,7 +109,7 @@ namespace ObroLor.Data.WebServices
                     var headers = requestXml.Substring(0, requestXml.IndexOf("</Header>") + 9);
                     // Header fields are only prefixed inside the header slice, so fields with the
                     // same names elsewhere in the body stay unprefixed.
-                    headers = headers.Replace("<Header>", "<soap:Header xmlns:soapHeader=\"http://v5.ws.vads.lyra.com/Header\">");
+                    headers = headers.Replace("<Header>", "<soap:Header xmlns:soapHeader=\"http://v5.ws.vads.lyra.com/Header/\">");
                     headers = headers.Replace("</Header>", "</soap:Header>");
 
                     #region Header                                        
