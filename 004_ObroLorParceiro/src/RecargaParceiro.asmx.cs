@@ -86,7 +86,7 @@ namespace ObroLor.Parceiro
 
             // Runs on both paths, so every request gets a response log entry. An exception thrown
             // here is not caught and reaches the caller as a fault.
-            log.gerarLogResponseValidacao(usuario, senhaOculta, retorno.uuid_Ret, retorno.dataHora_Ret, retorno.codigo_Ret, retorno.tipoCartao_Ret, !string.IsNullOrEmpty(retorno.nomePortadorCartao_Ret) ? retorno.nomePortadorCartao_Ret.ToString() : null, retorno.valorMinRec_Ret, retorno.valorMaxRec_Ret, !string.IsNullOrEmpty(retorno.msgOriginal_Ret) ? retorno.msgOriginal_Ret.ToString() : null, sequence);
+            log.gerarLogResponseValidacao(usuario, senhaOculta, retorno.uuid_Ret, retorno.dataHora_Ret, retorno.codigo_Ret, retorno.tipoCartao_Ret, !string.IsNullOrEmpty(retorno.nomePortadorCartao_Ret) ? retorno.nomePortadorCartao_Ret : null, retorno.valorMinRec_Ret, retorno.valorMaxRec_Ret, !string.IsNullOrEmpty(retorno.msgOriginal_Ret) ? retorno.msgOriginal_Ret : null, sequence);
 
             return retorno;
         }
@@ -154,7 +154,7 @@ namespace ObroLor.Parceiro
                 retorno.msgOriginal_Ret = ex.Message;
             }
 
-            log.gerarLogResponseValidacao(usuario, senhaOculta, retorno.uuid_Ret, retorno.dataHora_Ret, retorno.codigo_Ret, retorno.tipoCartao_Ret, !string.IsNullOrEmpty(retorno.nomePortadorCartao_Ret) ? retorno.nomePortadorCartao_Ret.ToString() : null, retorno.valorMinRec_Ret, retorno.valorMaxRec_Ret, !string.IsNullOrEmpty(retorno.msgOriginal_Ret) ? retorno.msgOriginal_Ret.ToString() : null, sequence);
+            log.gerarLogResponseValidacao(usuario, senhaOculta, retorno.uuid_Ret, retorno.dataHora_Ret, retorno.codigo_Ret, retorno.tipoCartao_Ret, !string.IsNullOrEmpty(retorno.nomePortadorCartao_Ret) ? retorno.nomePortadorCartao_Ret : null, retorno.valorMinRec_Ret, retorno.valorMaxRec_Ret, !string.IsNullOrEmpty(retorno.msgOriginal_Ret) ? retorno.msgOriginal_Ret : null, sequence);
 
             return retorno;
         }
@@ -220,7 +220,7 @@ namespace ObroLor.Parceiro
                 retorno.msgOriginal_Ret = ex.Message + " Passo: " + passo.ToString();
             }
 
-            log.gerarLogResponseRealizacao(usuario, senhaOculta, retorno.uuid_Ret, retorno.dataHora_Ret, retorno.codigo_Ret, !string.IsNullOrEmpty(retorno.msgOriginal_Ret) ? retorno.msgOriginal_Ret.ToString() : null, sequence);
+            log.gerarLogResponseRealizacao(usuario, senhaOculta, retorno.uuid_Ret, retorno.dataHora_Ret, retorno.codigo_Ret, !string.IsNullOrEmpty(retorno.msgOriginal_Ret) ? retorno.msgOriginal_Ret : null, sequence);
 
             return retorno;
         }
@@ -281,7 +281,7 @@ namespace ObroLor.Parceiro
                 retorno.msgOriginal_Ret = ex.Message + " Passo: " + passo.ToString();
             }
 
-            log.gerarLogResponseRealizacao(usuario, senhaOculta, retorno.uuid_Ret, retorno.dataHora_Ret, retorno.codigo_Ret, !string.IsNullOrEmpty(retorno.msgOriginal_Ret) ? retorno.msgOriginal_Ret.ToString() : null, sequence);
+            log.gerarLogResponseRealizacao(usuario, senhaOculta, retorno.uuid_Ret, retorno.dataHora_Ret, retorno.codigo_Ret, !string.IsNullOrEmpty(retorno.msgOriginal_Ret) ? retorno.msgOriginal_Ret : null, sequence);
 
             return retorno;
         }
@@ -323,7 +323,7 @@ namespace ObroLor.Parceiro
                 retorno.msgOriginal_Ret = ex.Message;
             }
 
-            log.gerarLogResponseConfirmacao(usuario, senhaOculta, retorno.uuid_Ret, retorno.dataHora_Ret, retorno.codigo_Ret, !string.IsNullOrEmpty(retorno.msgOriginal_Ret) ? retorno.msgOriginal_Ret.ToString() : null, sequence);
+            log.gerarLogResponseConfirmacao(usuario, senhaOculta, retorno.uuid_Ret, retorno.dataHora_Ret, retorno.codigo_Ret, !string.IsNullOrEmpty(retorno.msgOriginal_Ret) ? retorno.msgOriginal_Ret : null, sequence);
 
             return retorno;
         }
@@ -373,7 +373,7 @@ namespace ObroLor.Parceiro
                 retorno.msgOriginal_Ret = ex.Message;
             }
 
-            log.gerarLogResponseConsultaSaldo(usuario, senhaOculta, retorno.uuid_Ret, retorno.dataHora_Ret, retorno.codigo_Ret, !string.IsNullOrEmpty(retorno.msgOriginal_Ret) ? retorno.msgOriginal_Ret.ToString() : null, sequence);
+            log.gerarLogResponseConsultaSaldo(usuario, senhaOculta, retorno.uuid_Ret, retorno.dataHora_Ret, retorno.codigo_Ret, !string.IsNullOrEmpty(retorno.msgOriginal_Ret) ? retorno.msgOriginal_Ret : null, sequence);
 
             return retorno;
         }
@@ -435,7 +435,7 @@ namespace ObroLor.Parceiro
                 retorno.msgOriginal_Ret = ex.Message;
             }
 
-            log.gerarLogResponseConsultaSaldo(usuario, senhaOculta, retorno.uuid_Ret, retorno.dataHora_Ret, retorno.codigo_Ret, !string.IsNullOrEmpty(retorno.msgOriginal_Ret) ? retorno.msgOriginal_Ret.ToString() : null, sequence);
+            log.gerarLogResponseConsultaSaldo(usuario, senhaOculta, retorno.uuid_Ret, retorno.dataHora_Ret, retorno.codigo_Ret, !string.IsNullOrEmpty(retorno.msgOriginal_Ret) ? retorno.msgOriginal_Ret : null, sequence);
 
             return retorno;
 
