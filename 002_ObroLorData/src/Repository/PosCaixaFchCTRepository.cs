@@ -50,7 +50,7 @@ namespace ObroLor.Data.Repository
         /// </summary>
         public decimal GetNewSequence()
         {
-            return Convert.ToDecimal(Connection.NextSequence("RECPOS_CAIXA_FCHT_ID"));
+            return Connection.NextSequence("RECPOS_CAIXA_FCHT_ID");
         }
     }
 }

@@ -53,7 +53,7 @@ namespace ObroLor.Data.Repository
 
         public decimal GetNewSequence()
         {
-            return Convert.ToDecimal(Connection.NextSequence("RECPOS_CAIXA_FCHT_TIT_ID"));
+            return Connection.NextSequence("RECPOS_CAIXA_FCHT_TIT_ID");
         }
 
         /// <summary>

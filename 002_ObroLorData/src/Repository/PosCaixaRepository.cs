@@ -103,7 +103,7 @@ namespace ObroLor.Data.Repository
 
         public decimal GetNewSequence()
         {
-            return Convert.ToDecimal(Connection.NextSequence("RECPOS_CAIXA_ID"));
+            return Connection.NextSequence("RECPOS_CAIXA_ID");
         }
 
         #endregion

@@ -95,7 +95,7 @@ namespace ObroLor.Data.Repository
 
         public decimal GetNewSequence()
         {
-            return Convert.ToDecimal(Connection.NextSequence("RECPOS_CAIXA_TRANT_ID"));
+            return Connection.NextSequence("RECPOS_CAIXA_TRANT_ID");
         }
 
         #endregion

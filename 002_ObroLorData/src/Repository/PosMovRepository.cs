@@ -102,7 +102,7 @@ namespace ObroLor.Data.Repository
 
         public decimal GetNewSequence()
         {
-            return Convert.ToDecimal(Connection.NextSequence("RECPOS_MOV_ID"));
+            return Connection.NextSequence("RECPOS_MOV_ID");
         }
 
         #endregion
