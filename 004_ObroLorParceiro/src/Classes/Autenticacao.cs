@@ -63,8 +63,8 @@ namespace ObroLor.Parceiro.Classes
                     }
                     catch (Exception ex)
                     {
-                        // Rethrows as a plain Exception with only the message, dropping the
-                        // exception type and stack trace; callers see only the text.
+                        // Rethrows as a plain Exception with the message; the original is kept
+                        // as the inner exception.
                         throw new Exception(ex.Message, ex);
                     }
                 }
