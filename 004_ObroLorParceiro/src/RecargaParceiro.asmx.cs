@@ -40,7 +40,7 @@ namespace ObroLor.Parceiro
 
             DomCodigoRetorno codigo;
             int idUsuario = 0, idParceiro = 0;
-            decimal idCartao = 0;
+            decimal idPortador = 0;
             string NomePortador = string.Empty;
             decimal valorMin = 0, valorMax = 0;
             DomTipoCartao tipoCartao = DomTipoCartao.COMUM;
@@ -55,7 +55,7 @@ namespace ObroLor.Parceiro
                 if (codigo == DomCodigoRetorno.Sucesso)
                 {
                     Validacao validacao = new Validacao();
-                    codigo = validacao.validarRecarga(idParceiro, idUsuario, uuid, numeroCartao, dataHora, canal, ref idCartao, ref NomePortador, ref valorMin, ref valorMax, ref tipoCartao);
+                    codigo = validacao.validarRecarga(idParceiro, idUsuario, uuid, numeroCartao, dataHora, canal, ref idPortador, ref NomePortador, ref valorMin, ref valorMax, ref tipoCartao);
                 }
 
                 retorno.uuid_Ret = uuid;
@@ -105,7 +105,7 @@ namespace ObroLor.Parceiro
 
             DomCodigoRetorno codigo;
             int idUsuario = 0, idParceiro = 0;
-            decimal idCartao = 0;
+            decimal idPortador = 0;
             string NomePortador = string.Empty;
             decimal valorMin = 0, valorMax = 0;
             DomTipoCartao tipoCartao = DomTipoCartao.COMUM;
@@ -126,7 +126,7 @@ namespace ObroLor.Parceiro
                                                       uuid,
                                                       numeroIntCartao,
                                                       dataHora,
-                                                      canal, ref idCartao, ref NomePortador, ref valorMin, ref valorMax, ref tipoCartao, ref codExtCartao);
+                                                      canal, ref idPortador, ref NomePortador, ref valorMin, ref valorMax, ref tipoCartao, ref codExtCartao);
                 }
 
                 retorno.uuid_Ret = uuid;
@@ -174,7 +174,7 @@ namespace ObroLor.Parceiro
             DomCodigoRetorno codigo;
             int idUsuario = 0, idParceiro = 0;
 
-            decimal idCartao = 0;
+            decimal idPortador = 0;
             string NomePortador = string.Empty;
             decimal valorMin = 0, valorMax = 0;
             DomTipoCartao tipoCartao = DomTipoCartao.COMUM;
@@ -193,7 +193,7 @@ namespace ObroLor.Parceiro
                 {
                     passo = -2;
                     Validacao validacao = new Validacao();
-                    codigo = validacao.validarRecarga(idParceiro, idUsuario, uuid, numeroCartao, dataHora, canal, ref idCartao, ref NomePortador, ref valorMin, ref valorMax, ref tipoCartao);
+                    codigo = validacao.validarRecarga(idParceiro, idUsuario, uuid, numeroCartao, dataHora, canal, ref idPortador, ref NomePortador, ref valorMin, ref valorMax, ref tipoCartao);
                     passo = -3;
 
                     if (codigo == DomCodigoRetorno.Sucesso)
@@ -202,7 +202,7 @@ namespace ObroLor.Parceiro
                         Realizacao realizacao = new Realizacao();
                         // The argument 0 stands for dinheiro, the value RealizarRecarga2 lets the
                         // caller set explicitly.
-                        codigo = realizacao.realizarRecarga(idParceiro, idUsuario, idEmpresa, uuid, numeroCartao, dataHora, canal, valorRecarga, valorMax, valorMin, idCartao, 0, ref passo);
+                        codigo = realizacao.realizarRecarga(idParceiro, idUsuario, idEmpresa, uuid, numeroCartao, dataHora, canal, valorRecarga, valorMax, valorMin, idPortador, 0, ref passo);
                     }
                 }
 
@@ -240,7 +240,7 @@ namespace ObroLor.Parceiro
             DomCodigoRetorno codigo;
             int idUsuario = 0, idParceiro = 0;
 
-            decimal idCartao = 0;
+            decimal idPortador = 0;
             string NomePortador = string.Empty;
             decimal valorMin = 0, valorMax = 0;
             DomTipoCartao tipoCartao = DomTipoCartao.COMUM;
@@ -256,7 +256,7 @@ namespace ObroLor.Parceiro
                 {
                     passo = -2;
                     Validacao validacao = new Validacao();
-                    codigo = validacao.validarRecarga(idParceiro, idUsuario, uuid, numeroCartao, dataHora, canal, ref idCartao, ref NomePortador, ref valorMin, ref valorMax, ref tipoCartao);
+                    codigo = validacao.validarRecarga(idParceiro, idUsuario, uuid, numeroCartao, dataHora, canal, ref idPortador, ref NomePortador, ref valorMin, ref valorMax, ref tipoCartao);
                     passo = -3;
 
                     if (codigo == DomCodigoRetorno.Sucesso)
@@ -265,7 +265,7 @@ namespace ObroLor.Parceiro
 
                         Realizacao realizacao = new Realizacao();
 
-                        codigo = realizacao.realizarRecarga(idParceiro, idUsuario, idEmpresa, uuid, numeroCartao, dataHora, canal, valorRecarga, valorMax, valorMin, idCartao, dinheiro, ref passo);
+                        codigo = realizacao.realizarRecarga(idParceiro, idUsuario, idEmpresa, uuid, numeroCartao, dataHora, canal, valorRecarga, valorMax, valorMin, idPortador, dinheiro, ref passo);
                     }
                 }
 
