@@ -48,8 +48,7 @@ namespace ObroLor.Api.Controllers
             {
                 try
                 {
-                    var result = new AtmCartaoModel();
-                    result = UnitOfWork.AtmCartaoRepository.Find(numInterno);
+                    var result = UnitOfWork.AtmCartaoRepository.Find(numInterno);
                     if (result != null)
                     {
                         if (result.Situacao == 1)
@@ -850,9 +849,7 @@ namespace ObroLor.Api.Controllers
                 if (model.Atm_Id == 0) return Ok(new Response(109, "Campo Atm_Id deve ser preenchido.", null));
                 if (string.IsNullOrEmpty(model.Serial)) return Ok(new Response(109, "Campo Serial deve ser preenchido.", null));
 
-                var result = new AtmModel();
-
-                result = UnitOfWork.AtmRepository.Find(model.Atm_Id, model.Serial);
+                var result = UnitOfWork.AtmRepository.Find(model.Atm_Id, model.Serial);
 
                 if (result != null)
                 {
@@ -877,8 +874,7 @@ namespace ObroLor.Api.Controllers
                         IntegradorTEF = result.IntegradorTEF
                     };
 
-                    var api = new AtmCnxAPIBilhetagemModel();
-                    api = UnitOfWork.AtmRepository.GetCnxBilhetagem(model.Atm_Id);
+                    var api = UnitOfWork.AtmRepository.GetCnxBilhetagem(model.Atm_Id);
                     if (api != null)
                     {
                         atm.UsuarioAPIBil = api.Login;
@@ -926,9 +922,7 @@ namespace ObroLor.Api.Controllers
                     return Ok(new Response(109, "Parâmetro Serial não pode ser nulo ou vazio.", null));
                 }
 
-                var result = new AtmModel();
-
-                result = UnitOfWork.AtmRepository.Find(serial);
+                var result = UnitOfWork.AtmRepository.Find(serial);
 
                 if (result != null)
                 {
@@ -953,8 +947,7 @@ namespace ObroLor.Api.Controllers
                         IntegradorTEF = result.IntegradorTEF
                     };
 
-                    var api = new AtmCnxAPIBilhetagemModel();
-                    api = UnitOfWork.AtmRepository.GetCnxBilhetagem(result.Atm_Id);
+                    var api = UnitOfWork.AtmRepository.GetCnxBilhetagem(result.Atm_Id);
                     if (api != null)
                     {
                         atm.UsuarioAPIBil = api.Login;
@@ -1102,8 +1095,7 @@ namespace ObroLor.Api.Controllers
 
                 if (valorCofre > 0)
                 {
-                    List<AtmCofreDinModel> listCofreCedulas = new List<AtmCofreDinModel>();
-                    listCofreCedulas = UnitOfWork.AtmTransacaoDinRepository.GetAtmCofreCedulas(model.Atm_Id);
+                    List<AtmCofreDinModel> listCofreCedulas = UnitOfWork.AtmTransacaoDinRepository.GetAtmCofreCedulas(model.Atm_Id);
 
                     foreach (var cedula in listCofreCedulas)
                     {
