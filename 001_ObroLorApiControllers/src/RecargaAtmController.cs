@@ -183,7 +183,7 @@ namespace ObroLor.Api.Controllers
                 }
 
 
-                var posCaixa = UnitOfWork.PosCaixaRepository.GetCaixaAbertoByAgenteUsuario(this.AgenteId, this.UsuarioId, (decimal)model.Atm_Id);
+                var posCaixa = UnitOfWork.PosCaixaRepository.GetCaixaAbertoByAgenteUsuario(this.AgenteId, this.UsuarioId, model.Atm_Id);
                 if (posCaixa.CaixaId == 0)
                 {
                     return Ok(new Response(105, "Nenhum caixa aberto para a POS.", null));
@@ -975,7 +975,7 @@ namespace ObroLor.Api.Controllers
                     // Validar usuários da rede agente
                     if (this.ClienteId == 6)
                     {
-                        var posCaixa = UnitOfWork.PosCaixaRepository.GetCaixaAbertoByAgenteUsuario(this.AgenteId, this.UsuarioId, (decimal)atm.Atm_Id);
+                        var posCaixa = UnitOfWork.PosCaixaRepository.GetCaixaAbertoByAgenteUsuario(this.AgenteId, this.UsuarioId, atm.Atm_Id);
 
                         if (posCaixa.CaixaId == 0)
                         {
