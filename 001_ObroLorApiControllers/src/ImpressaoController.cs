@@ -66,7 +66,7 @@ namespace ObroLor.Api.Controllers
 
                 string token = atm.SenhaTrocaBobina;
                 UnitOfWork.BeginTransaction();
-                UnitOfWork.AtmRepository.UpdateTokenBobina(atm.Atm_Id, token.ToString());
+                UnitOfWork.AtmRepository.UpdateTokenBobina(atm.Atm_Id, token);
                 UnitOfWork.Commit();
 
 

@@ -443,7 +443,7 @@ namespace ObroLor.Api.Controllers
             // mesmo número do titulo no beneficiário
             requisicao.textoCampoUtilizacaoBeneficiario = identificador.ToString();
 
-            requisicao.textoNumeroTituloCliente = $"000{requisicao.numeroConvenio}{identificador.ToString().ToString().PadLeft(10, '0')}";
+            requisicao.textoNumeroTituloCliente = $"000{requisicao.numeroConvenio}{identificador.ToString().PadLeft(10, '0')}";
 
             requisicao.numeroInscricaoPagador = usuario.CPFCNPJ.Replace(".", "").Replace("-", "").Replace("/", "").Trim();
             requisicao.codigoTipoInscricaoPagador = (short)(requisicao.numeroInscricaoPagador.Length > 11 ? 2 : 1);

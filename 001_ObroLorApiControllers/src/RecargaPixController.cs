@@ -20,7 +20,7 @@ namespace ObroLor.Api.Controllers
         {
             get 
             {
-                if(int.TryParse(ConfigurationManager.AppSettings["bigpag_expira_em_minutos"]?.ToString(), out int expiraEmMinutos)) return expiraEmMinutos;
+                if(int.TryParse(ConfigurationManager.AppSettings["bigpag_expira_em_minutos"], out int expiraEmMinutos)) return expiraEmMinutos;
                 return 3;
             }
         }
