@@ -35,7 +35,7 @@ namespace ObroLor.Data.Repository
 
             this.Connection.Open();
 
-            using (IDataReader rd = this.Connection.ExecuteDataReader(string.Format("{0}", strSql)))
+            using (IDataReader rd = this.Connection.ExecuteDataReader(strSql.ToString()))
             {
                 if (rd.Read())
                 {
