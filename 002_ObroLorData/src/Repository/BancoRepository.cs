@@ -25,17 +25,17 @@ namespace ObroLor.Data.Repository
         /// </summary>
         public BancoModel Find(decimal id)
         {
-            var page = new BancoModel();
+            var model = new BancoModel();
 
             this.Connection.Open();
 
             using (IDataReader rd = Connection.ExecuteDataReader(this._SelectCommand + " AND BANCO_ID = " + id.ToString()))
             {
                 if (rd.Read())
-                    page.Load(rd);
+                    model.Load(rd);
             }
 
-            return page;
+            return model;
         }
 
         /// <summary>
@@ -44,7 +44,7 @@ namespace ObroLor.Data.Repository
         /// </summary>
         public ICollection<BancoModel> Get()
         {
-            var pages = new List<BancoModel>();
+            var models = new List<BancoModel>();
 
             this.Connection.Open();
 
@@ -52,14 +52,14 @@ namespace ObroLor.Data.Repository
             {
                 while (rd.Read())
                 {
-                    var page = new BancoModel();
-                    page.Load(rd);
+                    var model = new BancoModel();
+                    model.Load(rd);
 
-                    pages.Add(page);
+                    models.Add(model);
                 }
             }
 
-            return pages;
+            return models;
         }
     }
 }
