@@ -8,8 +8,8 @@ using ObroLor.Utils.Contracts;
 namespace ObroLor.Data.Connections
 {
     /// <summary>
-    /// SQL Server counterpart. Its guards check only the query's leading keyword, while the Oracle
-    /// version checks anywhere in the text.
+    /// SQL Server counterpart. Its guards check only the query's leading keyword, as the Oracle
+    /// version does.
     /// </summary>
     public class SqlServerConnection : IBaseConnection, IDisposable
     {
