@@ -973,7 +973,7 @@ namespace ObroLor.Api.Controllers
                     }
 
                     // Validar usuários da rede agente
-                    if (this.ClienteId == 6)
+                    if (this.ClienteId == TokenController.ClienteRedeAgente)
                     {
                         var posCaixa = UnitOfWork.PosCaixaRepository.GetCaixaAbertoByAgenteUsuario(this.AgenteId, this.UsuarioId, atm.Atm_Id);
 
