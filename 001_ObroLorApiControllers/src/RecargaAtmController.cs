@@ -86,14 +86,14 @@ namespace ObroLor.Api.Controllers
                     return Ok(new Response(102, "Id do ATM não encontrado", null));
                 }
 
-                decimal valDinTmp = 0.0m;
+                decimal totalCartoes = 0.0m;
 
                 foreach (var ct in model.CartoesTransporte)
                 {
-                    valDinTmp += ct.Valor;
+                    totalCartoes += ct.Valor;
                 }
 
-                if (model.ValCred + model.ValDeb + model.ValDin + model.ValPix != valDinTmp)
+                if (model.ValCred + model.ValDeb + model.ValDin + model.ValPix != totalCartoes)
                 {
                     throw new RecargaParceiroException(103, "Total da transação não confere com a soma dos valores dos cartões transporte");
                 }
@@ -170,14 +170,14 @@ namespace ObroLor.Api.Controllers
                     return Ok(new Response(102, "Id do ATM não encontrado", null));
                 }
 
-                decimal valDinTmp = 0.0m;
+                decimal totalCartoes = 0.0m;
 
                 foreach (var ct in model.CartoesTransporte)
                 {
-                    valDinTmp += ct.Valor;
+                    totalCartoes += ct.Valor;
                 }
 
-                if ((model.ValCred + model.ValDeb + model.ValDin + model.ValPix) != valDinTmp)
+                if ((model.ValCred + model.ValDeb + model.ValDin + model.ValPix) != totalCartoes)
                 {
                     throw new RecargaParceiroException(103, "Total da transação não confere com a soma dos valores dos cartões transporte");
                 }
