@@ -19,7 +19,7 @@ namespace ObroLor.Data
         private Contracts.ITermoUsoRepository _TermoUsoRepository;
 
         private Contracts.IContaBancariaRepository _ContaBancariaRepository;
-        private Contracts.IContaBancariaDestRepository _ContaBancariaMtuRepository;
+        private Contracts.IContaBancariaDestRepository _ContaBancariaDestRepository;
 
         private Contracts.IAtmLogRepository _AtmLogRepository;
         private Contracts.IAtmRepository _AtmRepository;
@@ -47,7 +47,7 @@ namespace ObroLor.Data
 
         private Contracts.IAtmImpressaoRepository _AtmImpressaoRepository;
 
-        private Contracts.IAtmLogPosRepository _AtmTransacaoLogRepository;
+        private Contracts.IAtmLogPosRepository _AtmLogPosRepository;
 
         private string _AssemblyName => System.Configuration.ConfigurationManager.AppSettings["connectionClass"].ToString();
 
@@ -182,9 +182,9 @@ namespace ObroLor.Data
         {
             get
             {
-                if (_ContaBancariaMtuRepository == null)
-                    _ContaBancariaMtuRepository = new Repository.ContaBancariaDestRepository(_Connection);
-                return _ContaBancariaMtuRepository;
+                if (_ContaBancariaDestRepository == null)
+                    _ContaBancariaDestRepository = new Repository.ContaBancariaDestRepository(_Connection);
+                return _ContaBancariaDestRepository;
             }
         }
 
@@ -412,9 +412,9 @@ namespace ObroLor.Data
         {
             get
             {
-                if (_AtmTransacaoLogRepository == null)
-                    _AtmTransacaoLogRepository = new Repository.AtmLogPosRepository(_Connection);
-                return _AtmTransacaoLogRepository;
+                if (_AtmLogPosRepository == null)
+                    _AtmLogPosRepository = new Repository.AtmLogPosRepository(_Connection);
+                return _AtmLogPosRepository;
             }
         }
 
