@@ -38,8 +38,7 @@ namespace ObroLor.Integration.CuiabaCard
                     HttpResponseMessage response = client.GetAsync(url).Result;
                     response.EnsureSuccessStatusCode();
                     string content = response.Content.ReadAsStringAsync().Result;
-                    CartaoModel data = JsonConvert.DeserializeObject<CartaoModel>(content);
-                    return data;
+                    return JsonConvert.DeserializeObject<CartaoModel>(content);
                 }
                 catch (Exception ex)
                 {
@@ -61,8 +60,7 @@ namespace ObroLor.Integration.CuiabaCard
                     HttpResponseMessage response = client.GetAsync(url).Result;
                     response.EnsureSuccessStatusCode();
                     string content = response.Content.ReadAsStringAsync().Result;
-                    CartaoModel data = JsonConvert.DeserializeObject<CartaoModel>(content);
-                    return data;
+                    return JsonConvert.DeserializeObject<CartaoModel>(content);
                 }
                 catch (Exception ex)
                 {
@@ -84,8 +82,7 @@ namespace ObroLor.Integration.CuiabaCard
                     HttpResponseMessage response = client.GetAsync(url).Result;
                     response.EnsureSuccessStatusCode();
                     string content = response.Content.ReadAsStringAsync().Result;
-                    CardUserModel data = JsonConvert.DeserializeObject<CardUserModel>(content);
-                    return data;
+                    return JsonConvert.DeserializeObject<CardUserModel>(content);
                 }
                 catch (Exception ex)
                 {
@@ -107,8 +104,7 @@ namespace ObroLor.Integration.CuiabaCard
                     HttpResponseMessage response = client.GetAsync(url).Result;
                     response.EnsureSuccessStatusCode();
                     string content = response.Content.ReadAsStringAsync().Result;
-                    RecargaCuiabaCardModel data = JsonConvert.DeserializeObject<RecargaCuiabaCardModel>(content);
-                    return data;
+                    return JsonConvert.DeserializeObject<RecargaCuiabaCardModel>(content);
                 }
                 catch (Exception ex)
                 {
@@ -130,8 +126,7 @@ namespace ObroLor.Integration.CuiabaCard
                     HttpResponseMessage response = client.GetAsync(url).Result;
                     response.EnsureSuccessStatusCode();
                     string content = response.Content.ReadAsStringAsync().Result;
-                    bool data = JsonConvert.DeserializeObject<bool>(content);
-                    return data;
+                    return JsonConvert.DeserializeObject<bool>(content);
                 }
                 catch (Exception ex)
                 {
@@ -174,8 +169,7 @@ namespace ObroLor.Integration.CuiabaCard
                     HttpResponseMessage response = client.PostAsJsonAsync(url, recibo).Result;
                     response.EnsureSuccessStatusCode();
                     string content = response.Content.ReadAsStringAsync().Result;
-                    bool data = JsonConvert.DeserializeObject<bool>(content);
-                    return data;
+                    return JsonConvert.DeserializeObject<bool>(content);
                 }
                 catch (Exception ex)
                 {
@@ -197,8 +191,7 @@ namespace ObroLor.Integration.CuiabaCard
                     HttpResponseMessage response = client.GetAsync(url).Result;
                     response.EnsureSuccessStatusCode();
                     string content = response.Content.ReadAsStringAsync().Result;
-                    RechargeModel[] data = JsonConvert.DeserializeObject<RechargeModel[]>(content);
-                    return data;
+                    return JsonConvert.DeserializeObject<RechargeModel[]>(content);
                 }
                 catch (Exception ex)
                 {

@@ -27,8 +27,7 @@ namespace ObroLor.Integration.Prodata
         private HttpContent SerializarObjeto(object objeto)
         {
             var json = JsonConvert.SerializeObject(objeto);
-            var conteudo = new StringContent(json, Encoding.UTF8, "application/json");
-            return conteudo;
+            return new StringContent(json, Encoding.UTF8, "application/json");
         }
 
         private T DeserializarObjeto<T>(string json)

@@ -75,7 +75,7 @@ namespace ObroLor.Data.WebServices
             var requestId = Guid.NewGuid().ToString();
             var authToken = HmacSha256(requestId + timestamp, _certificate);
 
-            var header = new Header
+            return new Header
             {
                 shopId = _shopId,
                 mode = _mode,
@@ -83,7 +83,6 @@ namespace ObroLor.Data.WebServices
                 timestamp = timestamp,
                 authToken = authToken
             };
-            return header;
         }
 
         /// <summary>
@@ -224,8 +223,7 @@ namespace ObroLor.Data.WebServices
                 System.Xml.Serialization.XmlSerializer xmlSerializer = new System.Xml.Serialization.XmlSerializer(typeof(Envelope));
                 using (StringReader reader = new StringReader(soapResponse))
                 {
-                    Envelope envelope = (Envelope)xmlSerializer.Deserialize(reader);
-                    return envelope;
+                    return (Envelope)xmlSerializer.Deserialize(reader);
                 }
             }
             catch (Exception ex)

@@ -211,8 +211,7 @@ namespace ObroLor.Data.WebServices
 
                 using (StringReader stringReader = new StringReader(soapResponse))
                 {
-                    Envelope envelope = (Envelope)serializer.Deserialize(stringReader);
-                    return envelope;
+                    return (Envelope)serializer.Deserialize(stringReader);
                 }
             }
             catch (Exception e)
