@@ -59,7 +59,7 @@ namespace ObroLor.Integration.RecargaParceiro
                 cartaoTransporte.CartaoTransporteId.ToString(),
                 _DataHora,
                 cartaoTransporte.CartaoTransporte,
-                (int?)1);
+                1);
 
             TratarRetorno(retorno.codigo_Ret);
 
@@ -86,7 +86,7 @@ namespace ObroLor.Integration.RecargaParceiro
                     _DataHora,
                     item.Valor,
                     item.CartaoTransporte,
-                    (int?)1);
+                    1);
 
                 TratarRetorno(retorno.codigo_Ret);
             }
@@ -108,7 +108,7 @@ namespace ObroLor.Integration.RecargaParceiro
                     _Senha,
                     item.RecargaCartaoTransporteId.ToString(),
                     _DataHora,
-                    (int?)1,
+                    1,
                     0);
 
                 TratarRetorno(retorno.codigo_Ret);
@@ -159,7 +159,7 @@ namespace ObroLor.Integration.RecargaParceiro
                 _DataHora,
                 cartaoTransporte.CartaoTransporte,
                 canal,
-                (int?)1);
+                1);
 
             TratarRetorno(retorno.codigo_Ret);
 
@@ -183,7 +183,7 @@ namespace ObroLor.Integration.RecargaParceiro
                 _DataHora,
                 cartaoTransporte.CartaoTransporte,
                 cpf,
-                (int?)1);
+                1);
 
             TratarRetorno(retorno.codigo_Ret);
 
@@ -215,7 +215,7 @@ namespace ObroLor.Integration.RecargaParceiro
                 cartaoTransporte.CartaoTransporteId.ToString(),
                 now,
                 cartaoTransporte.CartaoTransporte,
-                (int?)6);
+                6);
 
             TratarRetorno(retorno.codigo_Ret);
 
@@ -245,7 +245,7 @@ namespace ObroLor.Integration.RecargaParceiro
                 cartaoTransporte.CartaoTransporteId.ToString(),
                 now,
                 cartaoTransporte.NumInterno,
-                (int?)6);
+                6);
 
             TratarRetorno(retorno.codigo_Ret);
 
@@ -276,7 +276,7 @@ namespace ObroLor.Integration.RecargaParceiro
                 RealizarRecarga_Ret retorno = Service.RealizarRecarga2(
                 usuario,
                 senha,
-                cartaoTransporte.AtmTransacao_Id.ToString() + "-" + cartaoTransporte.CT_Numero.ToString().Replace(".", "").Replace("-", ""),
+                cartaoTransporte.AtmTransacao_Id.ToString() + "-" + cartaoTransporte.CT_Numero.Replace(".", "").Replace("-", ""),
                 now,
                 cartaoTransporte.Valor,
                 cartaoTransporte.CT_Numero,
@@ -307,7 +307,7 @@ namespace ObroLor.Integration.RecargaParceiro
                 ConfirmarRecarga_Ret retorno = Service.ConfirmarRecarga(
                usuario,
                  senha,
-                 cartaoTransporte.AtmTransacao_Id.ToString() + "-" + cartaoTransporte.CT_Numero.ToString().Replace(".", "").Replace("-", ""),
+                 cartaoTransporte.AtmTransacao_Id.ToString() + "-" + cartaoTransporte.CT_Numero.Replace(".", "").Replace("-", ""),
                  now,
                  1,
                  0);
@@ -335,7 +335,7 @@ namespace ObroLor.Integration.RecargaParceiro
                 ConfirmarRecarga_Ret retorno = Service.ConfirmarRecarga(
                   usuario,
                   senha,
-                  cartaoTransporte.AtmTransacao_Id.ToString() + "-" + cartaoTransporte.CT_Numero.ToString().Replace(".", "").Replace("-", ""),
+                  cartaoTransporte.AtmTransacao_Id.ToString() + "-" + cartaoTransporte.CT_Numero.Replace(".", "").Replace("-", ""),
                   now,
                   0,
                   0);
@@ -364,7 +364,7 @@ namespace ObroLor.Integration.RecargaParceiro
                 RealizarRecarga_Ret retorno = Service.RealizarRecarga2(
                 usuario,
                 senha,
-                cartaoTransporte.AtmTransacao_Id.ToString() + "-" + cartaoTransporte.CT_Numero.ToString().Replace(".", "").Replace("-", ""),
+                cartaoTransporte.AtmTransacao_Id.ToString() + "-" + cartaoTransporte.CT_Numero.Replace(".", "").Replace("-", ""),
                 now,
                 cartaoTransporte.Valor,
                 cartaoTransporte.CT_Numero,
