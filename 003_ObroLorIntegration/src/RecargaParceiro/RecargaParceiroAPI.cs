@@ -143,14 +143,14 @@ namespace ObroLor.Integration.RecargaParceiro
         public CartaoTransporteModel ConsultaSaldo(
             CartaoTransporteModel cartaoTransporte)
         {
-            // The channel depends on the card number prefix; any other prefix keeps the default of
-            // 500.
-            int canal = 500;
+            // The application id depends on the card number prefix; any other prefix keeps the
+            // default of 500.
+            int idAplicacao = 500;
 
             if (cartaoTransporte.CartaoTransporte.StartsWith("71.06"))
-                canal = 901;
+                idAplicacao = 901;
             else if (cartaoTransporte.CartaoTransporte.StartsWith("71.12"))
-                canal = 505; 
+                idAplicacao = 505; 
 
             ConsultarSaldo_Ret retorno = Service.ConsultarSaldo(
                 _Usuario,
@@ -158,7 +158,7 @@ namespace ObroLor.Integration.RecargaParceiro
                 cartaoTransporte.CartaoTransporteId.ToString(),
                 _DataHora,
                 cartaoTransporte.CartaoTransporte,
-                canal,
+                idAplicacao,
                 1);
 
             TratarRetorno(retorno.codigo_Ret);
