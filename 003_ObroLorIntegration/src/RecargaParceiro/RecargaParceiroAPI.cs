@@ -34,9 +34,9 @@ namespace ObroLor.Integration.RecargaParceiro
         {
             get
             {
-                string _Senha = ConfigurationManager.AppSettings["RecargaParceiroSenha"].ToString();
+                string senha = ConfigurationManager.AppSettings["RecargaParceiroSenha"].ToString();
                 _DataHora = DateTime.Now;
-                return QuoteInject.ToMD5(_Usuario + _Senha + _DataHora.ToString("yyyyMMddHHmmss"));
+                return QuoteInject.ToMD5(_Usuario + senha + _DataHora.ToString("yyyyMMddHHmmss"));
             }
         }
 

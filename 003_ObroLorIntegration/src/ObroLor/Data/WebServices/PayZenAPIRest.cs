@@ -657,22 +657,22 @@ namespace ObroLor.Data.WebServices
 
             // Each call builds and disposes its own client. The relative paths used later resolve
             // against this base address because it ends in '/'.
-            HttpClient _httpClient = new HttpClient
+            HttpClient httpClient = new HttpClient
             {
                 BaseAddress = new Uri("https://api.payzen.com.br/api-payment/"),
                 
             };
             // A three-minute timeout covers slow authorisations. When it expires, .Result surfaces
             // the cancellation wrapped in an AggregateException.
-            _httpClient.Timeout = TimeSpan.FromMinutes(3);
-            _httpClient.DefaultRequestHeaders.Clear();
-            _httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json")); 
+            httpClient.Timeout = TimeSpan.FromMinutes(3);
+            httpClient.DefaultRequestHeaders.Clear();
+            httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json")); 
             // Basic auth is built from shopId:password in ASCII Base64. The REST calls
             // authenticate only through this header, not through the SOAP token.
-            _httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(Encoding.ASCII.GetBytes(string.Format("{0}:{1}", _shopId, _password))));
+            httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(Encoding.ASCII.GetBytes(string.Format("{0}:{1}", _shopId, _password))));
 
 
-            return _httpClient;
+            return httpClient;
         }
 
         #region PARSE DTO NOVO
